@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace MyStalker
+{
+	/// <summary>
+	/// Empty component.
+	/// </summary>
+	public class EndingCutscene : MonoBehaviour
+	{
+	}
+}

@@ -540,7 +540,7 @@ namespace MyStalker
 			webview.Load ();
 		}
 		
-		public void ShowIconAd(bool showTop, bool showBottom)
+		public void ShowIconAd(bool showTop = true, bool showBottom = true)
 		{
 			// IconAdMode off always forces the top slot off, whatever the caller passes.
 			if (!G.Profile.IconAdMode)

@@ -66,6 +66,7 @@ namespace MyStalker
 	[System.Serializable]
 	public class CharacterData
 	{
+		public const int TYPE_MAIN_CHARACTER = 0, TYPE_ENEMY_CHARACTER = 1, TYPE_GENERIC_CHARACTER = 2;
 		public string ID;
 		public int Type;
 		public string ResourceId;

@@ -8,6 +8,7 @@ namespace MyStalker
 {
 	public class GameController : MonoBehaviour
     {
+        public enum EACH_CHARACTER_TYPE { MC, ENEMY, GENERIC }
         private bool _isLevelEnd;
         private bool _enableTouchGameplay;
 		private static GameController _singleton;

@@ -121,6 +121,7 @@ namespace MyStalker
 
 			//also load story
 			LoadStoryCollectionBook1();
+			LoadStoryCollectionBook2();
 
 			CountMaximumCharacter();
 
@@ -472,7 +473,7 @@ namespace MyStalker
 			
 			using(StringReader reader = new StringReader( textObj.text ))
 			{
-				tutorialTalks = serializer.Deserialize( reader ) as TutorialTalks;
+				tutorialTalks = (TutorialTalks) serializer.Deserialize( reader );
 			}
 			
 			TextAsset textObj2 = Resources.Load("tutorial_talk_2") as TextAsset;
@@ -481,7 +482,7 @@ namespace MyStalker
 			
 			using(StringReader reader = new StringReader( textObj2.text ))
 			{
-				tutorialTalks2 = serializer2.Deserialize( reader ) as TutorialTalks;
+				tutorialTalks2 = (TutorialTalks) serializer2.Deserialize( reader );
 			}
 		}
 		
@@ -505,7 +506,7 @@ namespace MyStalker
 			
 			using(StringReader reader = new StringReader( textObj.text ))
 			{
-				endingTalks = serializer.Deserialize( reader ) as EndingTalks;
+				endingTalks = (EndingTalks) serializer.Deserialize( reader );
 			}
 		}
 		
@@ -517,7 +518,7 @@ namespace MyStalker
 			
 			using(StringReader reader = new StringReader( textObj.text ))
 			{
-				endingTalks2 = serializer.Deserialize( reader ) as EndingTalks;
+				endingTalks2 = (EndingTalks) serializer.Deserialize( reader );
 			}
 		}
 		
@@ -583,7 +584,7 @@ namespace MyStalker
 			
 			using(StringReader reader = new StringReader( textObj.text ))
 			{
-				levelData = serializer.Deserialize( reader ) as LevelData;
+				levelData = (LevelData) serializer.Deserialize( reader );
 			}
 		}
 

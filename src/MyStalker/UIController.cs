@@ -1038,7 +1038,7 @@ namespace MyStalker
 								ShowUIPanel();
 
 								G.GC.EnableTouchGameplay = false;
-							}, isShowingCharacter: false);
+							});
 							
 							HideUIPanel();
 						};
@@ -1086,7 +1086,7 @@ namespace MyStalker
                 if (G.Profile.CurrentExp >= sequence.TriggerExp)
                 {
                     PlaySound(talkFrameSound, 0.5f);
-                    ingameDialog.Show(sequence.Text, sequence.Frame, sequence.BackgroundLevel, duration: 3f, messageIndex: 32);
+                    ingameDialog.Show(sequence.Text, sequence.Frame, sequence.BackgroundLevel, timer: 3f, fontSize: 32);
                     G.Profile.MoveToNextIngameDialog();
                 }
             }
@@ -1169,7 +1169,7 @@ namespace MyStalker
                 });
         }
 
-        public void TransitionFadeOut(System.Action onComplete)
+        public void TransitionFadeOut(System.Action onComplete = null)
         {
             DOTween.To(x => transitionPanel.alpha = x, transitionPanel.alpha, 0f, 2f)
                 .SetEase(Ease.Linear)

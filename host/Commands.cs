@@ -18,6 +18,12 @@ namespace MyStalker.Host
 		/// <summary>Carries out one command line; false once the game quits.</summary>
 		public static bool Run(string line, Action<string> output)
 		{
+			try { return Do(line, output); }
+			catch (Exception e) { output("cannot " + line + ": " + e.Message); return !Engine.Quitting; }
+		}
+
+		static bool Do(string line, Action<string> output)
+		{
 			string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0 || words[0].StartsWith("#")) return true;
 			string rest = line.Trim().Substring(words[0].Length).Trim();
@@ -46,11 +52,16 @@ namespace MyStalker.Host
 
 		static float Num(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
+		/// <summary>The enemies on the field (the tappable characters), in the order they came.</summary>
+		public static List<EnemyCharacter> Enemies()
+		{
+			return Engine.FindAll<EnemyCharacter>().Where(e => e.gameObject.layer == Scenes.CharacterLayer).ToList();
+		}
+
 		/// <summary>The screen point of the Nth enemy on the field.</summary>
 		public static Vector2 EnemyPoint(int index)
 		{
-			EnemyCharacter enemy = G.GC.EnemyList[index];
-			return G.GC.gameplayCamera.WorldToScreenPoint(enemy.transform.position);
+			return G.GC.gameplayCamera.WorldToScreenPoint(Enemies()[index].transform.position);
 		}
 
 		/// <summary>A UI button: calls that public method of the live component of that type (Type[N] picks the Nth).</summary>
@@ -91,9 +102,10 @@ namespace MyStalker.Host
 			if (G.Profile != null)
 				s.AppendLine(string.Format("level {0} (display {1}), exp {2}/{3}, colognes {4}", G.Profile.CurrentLevel, G.Profile.DisplayLevel,
 					G.Profile.CurrentExp, G.Profile.CurrentLevelUpExp, G.Profile.pheromoneCologne));
+			List<EnemyCharacter> enemies = Enemies();
 			foreach (Character c in Engine.FindAll<Character>())
 				s.AppendLine(string.Format("character {0} at {1}: {2}{3}", c.gameObject.name, c.transform.position,
-					c.animator == null ? "" : c.animator.currentState, c is EnemyCharacter e && G.GC != null && G.GC.EnemyList.Contains(e) ? " (enemy " + G.GC.EnemyList.IndexOf(e) + ")" : ""));
+					c.animator == null ? "" : c.animator.currentState, c is EnemyCharacter e && enemies.Contains(e) ? " (enemy " + enemies.IndexOf(e) + ")" : ""));
 			return s.ToString().TrimEnd();
 		}
 	}

@@ -138,6 +138,14 @@ namespace MyStalker.Host
 			ui.ingameDialog.frameButton = ui.ingameDialog.buttonTexture.gameObject.AddComponent<UIButton>();
 
 			foreach (GameObject root in Engine.LiveObjects().Where(g => g.transform.parent == null).ToList()) Fill(root, false);
+			foreach (GameObject touch in new[] { ui.ingameDialog.touchAboveGO, ui.ingameDialog.touchBelowGO, ui.ingameDialog.touchStatusGO, ui.ingameDialog.touchUsePheromoneGO })
+				touch.AddComponent<UITexture>();
+			// A screen's parts stand inside its container or panel, so they hide with it.
+			foreach (MonoBehaviour screen in Engine.FindAll<MonoBehaviour>())
+				if (screen.GetType().GetField("container")?.GetValue(screen) is GameObject container)
+					foreach (Transform part in screen.transform) if (part != container.transform) part.parent = container.transform;
+			foreach (Component part in new Component[] { talk.frameText, talk.textBox.transform, talk.manSprite, talk.bgSprite })
+				part.transform.parent = talk.talkPanel.transform;
 
 			// What starts hidden
 			foreach (GameObject hidden in new[] { ui.storyListScreen, ui.collectionScreen, ui.unlockPictureScreen, ui.shopPage, ui.wallAd,

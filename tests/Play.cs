@@ -47,5 +47,28 @@ namespace MyStalker.Tests
 		}
 
 		public static string Screen() { return Commands.Screen(); }
+
+		/// <summary>Clicks through the talk on screen until it closes.</summary>
+		public static void FinishTalk()
+		{
+			for (int i = 0; i < 60 && G.Talk.talkPanel.gameObject.activeSelf; i++) Do("click TalkScreenController.OnClickOnScreen", "wait 1.3");
+			Do("wait 2.5");
+		}
+
+		/// <summary>Presses the in-game dialog's next button that many times.</summary>
+		public static void Next(int times)
+		{
+			for (int i = 0; i < times; i++) Do("click IngameDialog.OnButtonClick", "wait 0.5");
+		}
+
+		/// <summary>A save at that level with the first tutorial done, written before the start.</summary>
+		public static void Level(int level, bool tutorial2 = false, int exp = 0)
+		{
+			PlayerPrefs.SetInt("level", level);
+			PlayerPrefs.SetInt("exp", exp);
+			PlayerPrefs.SetInt("tutorial", 1);
+			PlayerPrefs.SetInt("tutorial2", tutorial2 ? 1 : 0);
+			PlayerPrefs.SetInt("first_spawn", 1);
+		}
 	}
 }

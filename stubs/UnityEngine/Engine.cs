@@ -44,7 +44,7 @@ namespace UnityEngine
 		{
 			roots.Clear(); behaviours.Clear(); destroyQueue.Clear(); prefabs.Clear(); scenes.Clear(); keys.Clear();
 			pendingWake.Clear(); OpenedUrls.Clear(); InstalledApps.Clear();
-			OnFrame = null; levelToLoad = null; Quitting = false; sceneLoading = buildingAsset = false;
+			levelToLoad = null; Quitting = false; sceneLoading = buildingAsset = false;
 			Time.time = 0; Time.frameCount = 0;
 			PlayerPrefs.Reload();
 		}

@@ -58,10 +58,21 @@ namespace MyStalker.Host
 			return Engine.FindAll<EnemyCharacter>().Where(e => e.gameObject.layer == Scenes.CharacterLayer).ToList();
 		}
 
-		/// <summary>The screen point of the Nth enemy on the field.</summary>
+		/// <summary>A screen point where the Nth enemy on the field is the one a finger touches first.</summary>
 		public static Vector2 EnemyPoint(int index)
 		{
-			return G.GC.gameplayCamera.WorldToScreenPoint(Enemies()[index].transform.position);
+			Collider2D target = Enemies()[index].GetComponent<Collider2D>();
+			Bounds box = target.bounds;
+			RaycastHit2D[] hit = new RaycastHit2D[1];
+			for (float fy = 0.5f; fy >= 0; fy -= 0.125f)
+				for (float fx = 0.5f; fx >= 0; fx -= 0.125f)
+					foreach (Vector3 p in new[] { new Vector3(box.min.x + box.size.x * fx, box.min.y + box.size.y * fy, 0), new Vector3(box.max.x - box.size.x * fx, box.max.y - box.size.y * fy, 0) })
+					{
+						Vector2 screen = G.GC.gameplayCamera.WorldToScreenPoint(p);
+						if (Physics2D.GetRayIntersectionNonAlloc(G.GC.gameplayCamera.ScreenPointToRay(screen), hit, Mathf.Infinity, G.GC.pickLayer) > 0 && hit[0].collider == target)
+							return screen;
+					}
+			return G.GC.gameplayCamera.WorldToScreenPoint(target.transform.position);
 		}
 
 		/// <summary>A UI button: calls that public method of the live component of that type (Type[N] picks the Nth).</summary>

@@ -113,6 +113,9 @@ namespace MyStalker.Host
 			if (G.Profile != null)
 				s.AppendLine(string.Format("level {0} (display {1}), exp {2}/{3}, colognes {4}", G.Profile.CurrentLevel, G.Profile.DisplayLevel,
 					G.Profile.CurrentExp, G.Profile.CurrentLevelUpExp, G.Profile.pheromoneCologne));
+			int n = 0;
+			foreach (GenericScrollItem item in Engine.FindAll<GenericScrollItem>())
+				s.AppendLine(string.Format("item {0}: {1} {2}", n++, item.data1, item.texture.mainTexture == null ? "" : item.texture.mainTexture.name));
 			List<EnemyCharacter> enemies = Enemies();
 			foreach (Character c in Engine.FindAll<Character>())
 				s.AppendLine(string.Format("character {0} at {1}: {2}{3}", c.gameObject.name, c.transform.position,

@@ -147,6 +147,12 @@ namespace MyStalker.Host
 					foreach (Transform part in screen.transform) if (part != container.transform) part.parent = container.transform;
 			foreach (Component part in new Component[] { talk.frameText, talk.textBox.transform, talk.manSprite, talk.bgSprite })
 				part.transform.parent = talk.talkPanel.transform;
+			foreach (Component part in new Component[] { ui.storyList, ui.storyListStartPos, ui.storyPage1.transform, ui.storyPage2.transform, ui.storyNextButton.transform })
+				part.transform.parent = ui.storyListScreen.transform;
+			foreach (Component part in new Component[] { ui.collectionScrollView, ui.collectionStartPos, ui.mcUnlockedLabel, ui.enemyUnlockedLabel, ui.genericUnlockedLabel,
+				ui.totalUnlockedLabel, ui.collectionNextPage.transform, ui.collectionPrevPage.transform, ui.collectionCompRate1.transform, ui.collectionCompRate2.transform })
+				part.transform.parent = ui.collectionScreen.transform;
+			ui.unlockPictureSprite.transform.parent = ui.unlockPictureScreen.transform;
 
 			// What starts hidden
 			foreach (GameObject hidden in new[] { ui.storyListScreen, ui.collectionScreen, ui.unlockPictureScreen, ui.shopPage, ui.wallAd,
@@ -154,7 +160,7 @@ namespace MyStalker.Host
 				ui.ingameDialog.container, ui.blackPanel, ui.inputBlocker, ui.statusPanel.soundSetting, ad.interAdContainer, ad.specialAdContainer,
 				ad.interAdController.container, gc.tutorial.container, gc.endingCutscene.container, gc.endingCutscene.obj_talkContainer,
 				gc.blackenScreen, talk.talkPanel.gameObject, talk.dialogPanel.gameObject, talk.endingEffect,
-				talk.obj_truthDoor_enemy, talk.obj_truthDoor_man, ui.unlock1.gameObject, ui.unlock2.gameObject })
+				talk.obj_truthDoor_enemy, talk.obj_truthDoor_man, ui.collectionPrevPage })
 				hidden.SetActive(false);
 			ui.transitionPanel.alpha = 0f;
 		}

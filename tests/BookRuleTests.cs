@@ -1,0 +1,87 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace MyStalker.Tests
+{
+	public class BookRuleTests
+	{
+		static void Start(int level, params string[] unlocked)
+		{
+			Play.Start(save: _ =>
+			{
+				Play.Level(level, true, 3);
+				foreach (string key in unlocked) PlayerPrefs.SetInt(key.Split('=')[0], key.Contains('=') ? int.Parse(key.Split('=')[1]) : 0);
+			});
+			Play.Do("wait 1", "alert Open");
+		}
+
+		[Theory]
+		[InlineData(0, 1, "3", "3")]
+		[InlineData(0, 3, "1", "1")]
+		[InlineData(0, 16, "16", "16")]
+		[InlineData(1, 5, "6", "4")]
+		[InlineData(1, 20, "1", "19")]
+		[InlineData(1, 1, "2", "20")]
+		[InlineData(1, 30, "21", "29")]
+		[InlineData(1, 21, "22", "30")]
+		[InlineData(2, 5, "1", "4")]
+		[InlineData(2, 1, "2", "5")]
+		[InlineData(2, 7, "6", "6")]
+		[InlineData(2, 6, "7", "7")]
+		public void BrowsingStaysInTheBookAndWraps(int type, int from, string right, string left)
+		{
+			Start(3, "mc_1", "mc_16");
+
+			Assert.Equal(right, G.Profile.NearestUnlockedCharacterToTheRight(type, from));
+			Assert.Equal(left, G.Profile.NearestUnlockedCharacterToTheLeft(type, from));
+		}
+
+		[Fact]
+		public void EnemiesWeighThreeInTheCompletionPercentages()
+		{
+			Start(3, "mc_1", "mc_2", "enemy_3=12", "enemy_5=1");
+			Play.Do("click UIController.OnOpenCollectionBook");
+
+			Assert.Equal("20", G.UI.mcUnlockedLabel.text);
+			Assert.Equal("7", G.UI.enemyUnlockedLabel.text);
+			Assert.Equal("9", G.UI.totalUnlockedLabel.text);
+		}
+
+		[Fact]
+		public void ExtrasOpenWithTheirCharactersAndSecretsWithEveryCondition()
+		{
+			Start(3, "enemy_3");
+			Play.Do("click UIController.OnOpenStoryBook");
+			GenericScrollItem[] items = Engine.FindAll<GenericScrollItem>().ToArray();
+			GenericScrollItem Item(string id) => items.First(i => i.data1 == id);
+
+			Assert.Equal("番外編2 Extra 2", Item("E2").Text);
+			Assert.Equal("番外編1        ？？？      ", Item("E1").Text);
+			Item("E1").OnButtonClick();
+			Play.Do("wait 0.1");
+			Assert.Equal(Language.Get("Story_E1", "Alert"), EtceteraAndroid.ShownAlert[1]);
+			Assert.Equal(string.Empty, Item("S1").Text);
+
+			Start(16, "enemy_26");
+			Play.Do("click UIController.OnOpenStoryBook");
+			Assert.Equal("特別編1 Secret", Engine.FindAll<GenericScrollItem>().First(i => i.data1 == "S1").Text);
+			Play.Do("click UIController.Story_GotoPage2");
+			Assert.Equal(string.Empty, Engine.FindAll<GenericScrollItem>().First(i => i.data1 == "S2").Text);
+		}
+
+		[Fact]
+		public void ALockedEnemyOpensItsPageWithoutNameOrBonusPictures()
+		{
+			Start(3);
+			Play.Do("click UIController.OnOpenCollectionBook", "click UIController.OnTab02Click", "click GenericScrollItem[6].OnButtonClick");
+			ProfileScreen page = G.UI.profileScreenEnemy;
+
+			Assert.True(page.container.activeSelf);
+			Assert.Equal("???", page.nameLabel.text);
+			Assert.False(page.unlock1.gameObject.activeSelf);
+			Play.Do("click UIController.OnTab03Click");
+			Assert.NotNull(EtceteraAndroid.ShownAlert);
+		}
+	}
+}

@@ -29,12 +29,14 @@ namespace MyStalker.Host
 		{
 			Engine.Reset();
 			DG.Tweening.DOTween.KillAll();
-			EasyTouch.Reset();
 			Engine.PersistentDataPath = dataPath;
 			Directory.CreateDirectory(dataPath);
 			PlayerPrefs.Reload();
 			foreach (string app in installedApps ?? new string[0]) Engine.InstalledApps.Add(app);
-			// A new process: the game's static registry and queues start empty.
+			// A new process: the game's static registry, queues and plug-in events start empty.
+			foreach (Type t in new[] { typeof(GoogleIABManager), typeof(EtceteraAndroidManager), typeof(EasyTouch), typeof(Prime31.FacebookManager), typeof(Prime31.TwitterManager) })
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
+					f.SetValue(null, null);
 			foreach (FieldInfo f in typeof(G).GetFields(BindingFlags.Static | BindingFlags.Public)) f.SetValue(null, null);
 			typeof(NativeAlert).GetField("alertQueue", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, new List<AlertParams>());
 			RandomMove.ResumeAllRandomMove();
@@ -130,7 +132,11 @@ namespace MyStalker.Host
 			ui.collectionButtonSprite = Child(ui.gameObject, "CollectionButton").AddComponent<UI2DSprite>();
 			ui.collectionButtonSprite.gameObject.AddComponent<UIButton>();
 			ui.shopPage = Child(ui.gameObject, "ShopPage");
-			ui.shopPage.AddComponent<ShopPage>();
+			ShopPage shop = ui.shopPage.AddComponent<ShopPage>();
+			shop.btnBuyX3 = Child(ui.shopPage, "btnBuyX3").AddComponent<UITexture>();
+			shop.btnBuyX3.gameObject.AddComponent<BoxCollider2D>();
+			shop.btnBuySuperRare = Child(ui.shopPage, "btnBuySuperRare").AddComponent<UITexture>();
+			shop.btnBuySuperRare.gameObject.AddComponent<BoxCollider2D>();
 			ui.ingameDialog = Child(ui.gameObject, "IngameDialog").AddComponent<IngameDialog>();
 			ui.ingameDialog.buttonTexture = Child(ui.ingameDialog.gameObject, "NextButton").AddComponent<BlinkUITexture>().GetComponent<UITexture>();
 			ui.ingameDialog.buttonTexture.gameObject.AddComponent<BoxCollider2D>();

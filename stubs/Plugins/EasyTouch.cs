@@ -21,10 +21,4 @@ public class EasyTouch : MonoBehaviour
 		if (On_TouchDown != null) On_TouchDown(gesture);
 		if (On_SimpleTap != null) On_SimpleTap(gesture);
 	}
-
-	public static void Reset()
-	{
-		On_TouchDown = null;
-		On_SimpleTap = null;
-	}
 }

@@ -30,6 +30,7 @@ public class SNSTwitterFeature : MonoBehaviour {
 
     void Start()
     {
+        Prime31.TwitterManager.loginSucceededEvent += TwitterManager_loginSucceededEvent;
     }
 
     /// <summary>

@@ -474,7 +474,7 @@ namespace MyStalker
             {
                 NativeAlert.Show(G.Profile.ShareWhenLvUpTitle, G.Profile.ShareWhenLvUpMessage 
                     ,G.Profile.ShareWhenLvUpTwitterButtonTitle
-                    , "閉じる"
+                    , G.Profile.ShareWhenLvUpFacebookButtonTitle
                     , ()=> {
 						if(!IsAppInstalled("com.twitter.android"))
 						{

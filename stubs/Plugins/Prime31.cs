@@ -139,11 +139,12 @@ namespace Prime31
 		public static void setSessionLoginBehavior(FacebookSessionLoginBehavior loginBehavior) { }
 		public static bool isSessionValid() { return session; }
 
+		/// <summary>The person signs in; the answer comes on the next frame.</summary>
 		public static void loginWithPublishPermissions(string[] permissions)
 		{
-			session = true;
-			Debug.Log("Facebook: logged in");
-			FacebookManager.LoggedIn();
+			Action answer = null;
+			answer = () => { Engine.OnFrame -= answer; session = true; Debug.Log("Facebook: logged in"); FacebookManager.LoggedIn(); };
+			Engine.OnFrame += answer;
 		}
 
 		public static void logout() { session = false; }
@@ -181,11 +182,12 @@ namespace Prime31
 		public static bool isLoggedIn() { return loggedIn; }
 		public static void logout() { loggedIn = false; }
 
+		/// <summary>The person signs in; the answer comes on the next frame.</summary>
 		public static void showLoginDialog(bool useExternalBrowserForAuthentication)
 		{
-			loggedIn = true;
-			Debug.Log("Twitter: logged in");
-			TwitterManager.LoggedIn("player");
+			Action answer = null;
+			answer = () => { Engine.OnFrame -= answer; loggedIn = true; Debug.Log("Twitter: logged in"); TwitterManager.LoggedIn("player"); };
+			Engine.OnFrame += answer;
 		}
 
 		public static void postStatusUpdate(string status) { Debug.Log("Tweet: " + status); }

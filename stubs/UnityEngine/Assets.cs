@@ -143,6 +143,7 @@ namespace UnityEngine
 		public WWW(string url)
 		{
 			this.url = url;
+			Engine.Requests.Add(url);
 			Uri uri;
 			string file = Uri.TryCreate(url, UriKind.Absolute, out uri) && (uri.Scheme == "http" || uri.Scheme == "https")
 				? Path.Combine(Engine.ServerRoot, uri.Host, uri.AbsolutePath.TrimStart('/')) : null;

@@ -21,6 +21,8 @@ namespace UnityEngine
 		public static float DeltaTime = 1f / 30f;
 		public static Action<string> Output = Console.WriteLine;
 		public static readonly List<string> OpenedUrls = new List<string>();
+		/// <summary>Every URL requested with WWW.</summary>
+		public static readonly List<string> Requests = new List<string>();
 
 		internal static readonly List<GameObject> roots = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -43,7 +45,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			roots.Clear(); behaviours.Clear(); destroyQueue.Clear(); prefabs.Clear(); scenes.Clear(); keys.Clear();
-			pendingWake.Clear(); OpenedUrls.Clear(); InstalledApps.Clear();
+			pendingWake.Clear(); OpenedUrls.Clear(); Requests.Clear(); InstalledApps.Clear();
 			levelToLoad = null; Quitting = false; sceneLoading = buildingAsset = false;
 			Time.time = 0; Time.frameCount = 0;
 			PlayerPrefs.Reload();

@@ -8,17 +8,10 @@ namespace MyStalker.Tests
 {
 	public class AdRuleTests
 	{
-		static void StartAt(int level, System.Action more = null)
-		{
-			Play.Start(save: _ => { Play.Level(level, true, 3); more?.Invoke(); });
-			Play.Do("wait 1");
-			if (EtceteraAndroid.ShownAlert?[0] == "News") Play.Do("alert Open");
-		}
-
 		[Fact]
 		public void AnAdIsPickedByCumulativeChanceAndNoneWhenTheRollIsLeftOver()
 		{
-			StartAt(3);
+			Play.StartAt(3);
 			MethodInfo pick = typeof(AdController).GetMethod("pickAnAd", BindingFlags.NonPublic | BindingFlags.Instance);
 			G.GM.listBannerAds = new List<GameAd> { new GameAd { url = "a", chance = 30 }, new GameAd { url = "b", chance = 20 } };
 			string[] picks = Enumerable.Range(0, 1000).Select(_ => (string)pick.Invoke(G.Ad, new object[] { 0 })).ToArray();
@@ -31,7 +24,7 @@ namespace MyStalker.Tests
 		[Fact]
 		public void AfterTheFirstInterstitialOneComesEveryFrequencyReturns()
 		{
-			StartAt(3);
+			Play.StartAt(3);
 			int shown = 0;
 			for (int i = 0; i < 8; i++)
 			{
@@ -45,7 +38,7 @@ namespace MyStalker.Tests
 		[Fact]
 		public void BelowItsLevelReturningCountsNoInterstitial()
 		{
-			StartAt(1, () => PlayerPrefs.SetInt("exp", 3));
+			Play.StartAt(1);
 			for (int i = 0; i < 4; i++) Play.Do("click UIController.OnOpenStoryBook", "click UIController.OnOpenStoryBook");
 
 			Assert.False(G.Ad.interAdContainer.activeSelf);
@@ -54,7 +47,7 @@ namespace MyStalker.Tests
 		[Fact]
 		public void AnAlertButtonRunsOnlyItsOwnCallback()
 		{
-			StartAt(3);
+			Play.StartAt(3);
 			int ok = 0, cancel = 0;
 			NativeAlert.Show("T", "m", "Yes", "No", () => ok++, () => cancel++);
 			Play.Do("wait 0.1");

@@ -6,16 +6,6 @@ namespace MyStalker.Tests
 {
 	public class BookRuleTests
 	{
-		static void Start(int level, params string[] unlocked)
-		{
-			Play.Start(save: _ =>
-			{
-				Play.Level(level, true, 3);
-				foreach (string key in unlocked) PlayerPrefs.SetInt(key.Split('=')[0], key.Contains('=') ? int.Parse(key.Split('=')[1]) : 0);
-			});
-			Play.Do("wait 1", "alert Open");
-		}
-
 		[Theory]
 		[InlineData(0, 1, "3", "3")]
 		[InlineData(0, 3, "1", "1")]
@@ -31,7 +21,7 @@ namespace MyStalker.Tests
 		[InlineData(2, 6, "7", "7")]
 		public void BrowsingStaysInTheBookAndWraps(int type, int from, string right, string left)
 		{
-			Start(3, "mc_1", "mc_16");
+			Play.StartAt(3, "mc_1", "mc_16");
 
 			Assert.Equal(right, G.Profile.NearestUnlockedCharacterToTheRight(type, from));
 			Assert.Equal(left, G.Profile.NearestUnlockedCharacterToTheLeft(type, from));
@@ -40,7 +30,7 @@ namespace MyStalker.Tests
 		[Fact]
 		public void EnemiesWeighThreeInTheCompletionPercentages()
 		{
-			Start(3, "mc_1", "mc_2", "enemy_3=12", "enemy_5=1");
+			Play.StartAt(3, "mc_1", "mc_2", "enemy_3=12", "enemy_5=1");
 			Play.Do("click UIController.OnOpenCollectionBook");
 
 			Assert.Equal("20", G.UI.mcUnlockedLabel.text);
@@ -51,7 +41,7 @@ namespace MyStalker.Tests
 		[Fact]
 		public void ExtrasOpenWithTheirCharactersAndSecretsWithEveryCondition()
 		{
-			Start(3, "enemy_3");
+			Play.StartAt(3, "enemy_3");
 			Play.Do("click UIController.OnOpenStoryBook");
 			GenericScrollItem[] items = Engine.FindAll<GenericScrollItem>().ToArray();
 			GenericScrollItem Item(string id) => items.First(i => i.data1 == id);
@@ -63,7 +53,7 @@ namespace MyStalker.Tests
 			Assert.Equal(Language.Get("Story_E1", "Alert"), EtceteraAndroid.ShownAlert[1]);
 			Assert.Equal(string.Empty, Item("S1").Text);
 
-			Start(16, "enemy_26");
+			Play.StartAt(16, "enemy_26");
 			Play.Do("click UIController.OnOpenStoryBook");
 			Assert.Equal("特別編1 Secret", Engine.FindAll<GenericScrollItem>().First(i => i.data1 == "S1").Text);
 			Play.Do("click UIController.Story_GotoPage2");
@@ -73,7 +63,7 @@ namespace MyStalker.Tests
 		[Fact]
 		public void ALockedEnemyOpensItsPageWithoutNameOrBonusPictures()
 		{
-			Start(3);
+			Play.StartAt(3);
 			Play.Do("click UIController.OnOpenCollectionBook", "click UIController.OnTab02Click", "click GenericScrollItem[6].OnButtonClick");
 			ProfileScreen page = G.UI.profileScreenEnemy;
 

@@ -9,18 +9,7 @@ namespace MyStalker.Tests
 	{
 		static GenericScrollItem[] Items() { return Engine.FindAll<GenericScrollItem>().ToArray(); }
 
-		static void Unlock(string type, string id, int kills = 0) { PlayerPrefs.SetInt(type + "_" + id, kills); }
-
-		static void StartAtLevel3()
-		{
-			Play.Start(save: _ =>
-			{
-				Play.Level(3, true, 3);
-				Unlock("mc", "1"); Unlock("mc", "2");
-				Unlock("enemy", "3", 12); Unlock("enemy", "5", 1);
-			});
-			Play.Do("wait 1", "alert Open");
-		}
+		static void StartAtLevel3() { Play.StartAt(3, "mc_1", "mc_2", "enemy_3=12", "enemy_5=1"); }
 
 		[Fact]
 		public void TheStoryBookListsBothBooksAndReplaysAnUnlockedStory()

@@ -8,12 +8,8 @@ namespace MyStalker.Tests
 	{
 		static void Start(params string[] prefs)
 		{
-			Play.Start(save: _ =>
-			{
-				Play.Level(3, true, 3);
-				foreach (string p in prefs) PlayerPrefs.SetInt(p.Split('=')[0], int.Parse(p.Split('=')[1]));
-			});
-			Play.Do("wait 1", "alert Open", "wait 1.1", "click UIController.OnOpenStatusPanel", "wait 0.5");
+			Play.StartAt(3, prefs);
+			Play.Do("wait 1.1", "click UIController.OnOpenStatusPanel", "wait 0.5");
 		}
 
 		[Theory]

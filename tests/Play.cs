@@ -61,6 +61,18 @@ namespace MyStalker.Tests
 			for (int i = 0; i < times; i++) Do("click IngameDialog.OnButtonClick", "wait 0.5");
 		}
 
+		/// <summary>Starts from a save at that level (tutorials done, "key=int" prefs added), past the startup message.</summary>
+		public static void StartAt(int level, params string[] prefs)
+		{
+			Start(save: _ =>
+			{
+				Level(level, true, 3);
+				foreach (string p in prefs) PlayerPrefs.SetInt(p.Split('=')[0], p.Contains('=') ? int.Parse(p.Split('=')[1]) : 0);
+			});
+			Do("wait 1");
+			if (EtceteraAndroid.ShownAlert?[0] == "News") Do("alert Open");
+		}
+
 		/// <summary>A save at that level with the first tutorial done, written before the start.</summary>
 		public static void Level(int level, bool tutorial2 = false, int exp = 0)
 		{

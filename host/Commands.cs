@@ -42,12 +42,20 @@ namespace MyStalker.Host
 					break;
 				case "pause": Engine.SendPause(true); break;
 				case "resume": Engine.SendPause(false); Engine.RunFrame(); break;
-				case "key": Engine.PressKey(KeyCode.Escape); Engine.RunFrame(); break;
+				case "key": Back(); Engine.RunFrame(); break;
 				case "screen": output(Screen()); break;
 				case "quit": Application.Quit(); break;
 				default: output(Help); break;
 			}
 			return !Engine.Quitting;
+		}
+
+		/// <summary>The Android back key: it dismisses a shown alert, else reaches the visible web views and the game.</summary>
+		static void Back()
+		{
+			if (EtceteraAndroid.ShownAlert != null) { EtceteraAndroid.Cancel(); return; }
+			foreach (UniWebView view in Engine.FindAll<UniWebView>().Where(v => v.visible)) view.PressKey(4);
+			Engine.PressKey(KeyCode.Escape);
 		}
 
 		static float Num(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }

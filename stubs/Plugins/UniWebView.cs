@@ -51,7 +51,6 @@ public class UniWebView : MonoBehaviour
 	public bool backButtonEnable = true;
 	public bool autoShowWhenLoadComplete;
 	public bool visible;
-	public string loadedText;
 	readonly HashSet<string> schemes = new HashSet<string> { "uniwebview" };
 
 	public void SetShowSpinnerWhenLoading(bool show) { }
@@ -65,7 +64,6 @@ public class UniWebView : MonoBehaviour
 	public void Load()
 	{
 		WWW www = new WWW(url ?? "");
-		loadedText = www.error == null ? www.text : null;
 		if (www.error == null && autoShowWhenLoadComplete) Show();
 		if (OnLoadComplete != null) OnLoadComplete(this, www.error == null, www.error);
 	}

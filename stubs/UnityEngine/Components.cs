@@ -74,14 +74,12 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1f;
 		public bool loop;
-		public bool mute;
 		public bool isPlaying { get; private set; }
-		public AudioClip lastOneShot;
 
 		public void Play() { isPlaying = clip != null; }
 		public void Pause() { isPlaying = false; }
 		public void Stop() { isPlaying = false; }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { lastOneShot = clip; }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}
 
 	/// <summary>The Android device: Java calls are logged; an app counts as installed when the settings name it.</summary>
@@ -99,8 +97,6 @@ namespace UnityEngine
 			Debug.Log("Android " + className + "." + methodName + "(" + string.Join(", ", args) + ")");
 			return default(T);
 		}
-
-		public void Call(string methodName, params object[] args) { Call<object>(methodName, args); }
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject

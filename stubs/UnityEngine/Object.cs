@@ -65,8 +65,6 @@ namespace UnityEngine
 
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -151,7 +149,6 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return gameObject_; } }
 		public Transform transform { get { return gameObject_.transform; } }
-		public string tag;
 		public Collider2D collider2D { get { return gameObject_.GetComponent<Collider2D>(); } }
 
 		public T GetComponent<T>() { return gameObject_.GetComponent<T>(); }
@@ -195,8 +192,6 @@ namespace UnityEngine
 		}
 
 		public Transform root { get { return _parent == null ? this : _parent.root; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 
 		/// <summary>World position: the parent's world position plus the local position.</summary>
 		public Vector3 position
@@ -204,8 +199,6 @@ namespace UnityEngine
 			get { return _parent == null ? localPosition : _parent.position + localPosition; }
 			set { localPosition = _parent == null ? value : value - _parent.position; }
 		}
-
-		public Vector3 localEulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 
 		public Vector3 TransformPoint(Vector3 p) { return position + p; }
 
@@ -283,13 +276,6 @@ namespace UnityEngine
 			foreach (Coroutine c in coroutines.Where(c => c.methodName == methodName).ToList()) { c.done = true; coroutines.Remove(c); }
 		}
 
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine == null) return;
-			routine.done = true;
-			coroutines.Remove(routine);
-		}
-
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in coroutines) c.done = true;
@@ -298,11 +284,6 @@ namespace UnityEngine
 
 		public void Invoke(string methodName, float time) { invokes.Add(new KeyValuePair<string, float>(methodName, time)); }
 
-		public void CancelInvoke() { invokes.Clear(); }
-
-		public bool IsInvoking(string methodName) { return invokes.Any(i => i.Key == methodName); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

@@ -275,7 +275,7 @@ namespace MyStalker.Host
 				for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
 					foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					{
-						if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsInitOnly || f.IsDefined(typeof(HideInInspector)) || f.IsNotSerialized) continue;
+						if (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsInitOnly || f.IsDefined(typeof(HideInInspector)) || f.IsDefined(typeof(NonSerializedAttribute))) continue;
 						object value = f.GetValue(c);
 						if (f.FieldType == typeof(string)) { if (value == null) f.SetValue(c, ""); continue; }
 						if (value != null || typeof(Character).IsAssignableFrom(f.FieldType)) continue;

@@ -73,5 +73,21 @@ namespace MyStalker.Tests
 			Play.Do("click UIController.OnTab03Click");
 			Assert.NotNull(EtceteraAndroid.ShownAlert);
 		}
+	
+		[Theory]
+		[InlineData("4", false, "Enemy_CannotFB")]
+		[InlineData("3", false, "Facebook app is not installed")]
+		[InlineData("3", true, null)]
+		public void AProfileIsSharedOnlyWhenUnlockedAndTheAppIsThere(string enemy, bool app, string alert)
+		{
+			Play.Start(null, _ => { Play.Level(3, true, 3); PlayerPrefs.SetInt("enemy_3", 1); }, null, app ? new[] { "com.facebook.katana" } : new string[0]);
+			Play.Do("wait 1", "alert Open");
+			SocialConnector.LastPost = null;
+			G.UI.profileScreenEnemy.ShowInfo(1, enemy);
+			Play.Do("click ProfileScreen[1].OnFacebookClick", "wait 0.1");
+
+			Assert.Equal(alert == null ? null : alert.Contains(" ") ? alert : Language.Get(alert, "Alert"), EtceteraAndroid.ShownAlert?[1]);
+			Assert.Equal(alert == null, SocialConnector.LastPost != null);
+		}
 	}
 }

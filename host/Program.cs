@@ -11,9 +11,14 @@ namespace MyStalker.Host
 		public static int Main(string[] args)
 		{
 			string data = Environment.GetEnvironmentVariable("MYSTALKER_DATA") ?? Path.Combine(Environment.CurrentDirectory, "mystalker-data");
+			string[] apps = new string[0];
 			for (int i = 0; i + 1 < args.Length; i++)
+			{
 				if (args[i] == "--data") data = args[i + 1];
-			Scenes.Start(data);
+				if (args[i] == "--server") Engine.ServerRoot = Path.GetFullPath(args[i + 1]);
+				if (args[i] == "--apps") apps = args[i + 1].Split(',');
+			}
+			Scenes.Start(data, apps);
 			Engine.RunFrames(3);
 			Console.WriteLine(Commands.Help);
 			string line;

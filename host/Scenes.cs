@@ -106,7 +106,6 @@ namespace MyStalker.Host
 			gc.tutorial.IntroPos2 = Pos(gc, "TutIntro2", 300, -300);
 			gc.endingCutscene = Child(gc.gameObject, "EndingCutscene").AddComponent<EndingCutscene_1>();
 			gc.endingCutscene.gameplayerRoot = gc.gameplayRoot;
-			gc.endingCutscene.ingameDialog = ui.ingameDialog;
 			gc.endingCutscene.posMC = new[] { Pos(gc, "EndMc1", -200, -300), Pos(gc, "EndMc2", -100, -300) };
 			gc.endingCutscene.posMan = new[] { Pos(gc, "EndMan1", -700, -300), Pos(gc, "EndMan2", -350, -300), Pos(gc, "EndMan3", -300, -300) };
 			gc.endingCutscene.posEnemy = new[] { Pos(gc, "EndEnemy1", 700, -300), Pos(gc, "EndEnemy2", 200, -300), Pos(gc, "EndEnemy3", 100, -300) };
@@ -143,6 +142,7 @@ namespace MyStalker.Host
 			ui.ingameDialog.frameTexture = Child(ui.ingameDialog.gameObject, "Frame").AddComponent<UITexture>();
 			ui.ingameDialog.frameTexture.gameObject.AddComponent<BoxCollider2D>();
 			ui.ingameDialog.frameButton = ui.ingameDialog.buttonTexture.gameObject.AddComponent<UIButton>();
+			gc.endingCutscene.ingameDialog = ui.ingameDialog;
 
 			foreach (GameObject root in Engine.LiveObjects().Where(g => g.transform.parent == null).ToList()) Fill(root, false);
 			foreach (GameObject touch in new[] { ui.ingameDialog.touchAboveGO, ui.ingameDialog.touchBelowGO, ui.ingameDialog.touchStatusGO, ui.ingameDialog.touchUsePheromoneGO })

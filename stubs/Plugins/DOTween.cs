@@ -17,7 +17,7 @@ namespace DG.Tweening
 
 	public delegate void TweenCallback();
 
-	public enum Ease { Unset, Linear, InQuad, OutQuad, InOutQuad }
+	public enum Ease { Unset, Linear }
 
 	public enum LogBehaviour { Default, Verbose, ErrorsOnly }
 
@@ -32,27 +32,16 @@ namespace DG.Tweening
 		internal Ease ease = Ease.Linear;
 		internal bool paused, killed;
 
-		/// <summary>Advances the tween; true once it has finished.</summary>
+		/// <summary>Advances the tween (linear, the one ease the game uses); true once it has finished.</summary>
 		internal bool Advance(float dt)
 		{
 			if (target is UnityEngine.Object o && o == null) return true;
 			elapsed += dt;
 			float t = duration <= 0 ? 1 : Math.Min(1, elapsed / duration);
-			apply(Eased(t));
+			apply(t);
 			if (t < 1) return false;
 			if (onComplete != null) onComplete();
 			return true;
-		}
-
-		float Eased(float t)
-		{
-			switch (ease)
-			{
-				case Ease.InQuad: return t * t;
-				case Ease.OutQuad: return t * (2 - t);
-				case Ease.InOutQuad: return t < 0.5f ? 2 * t * t : -1 + (4 - 2 * t) * t;
-				default: return t;
-			}
 		}
 	}
 

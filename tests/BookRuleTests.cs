@@ -53,11 +53,17 @@ namespace MyStalker.Tests
 			Assert.Equal(Language.Get("Story_E1", "Alert"), EtceteraAndroid.ShownAlert[1]);
 			Assert.Equal(string.Empty, Item("S1").Text);
 
-			Play.StartAt(16, "enemy_26");
+			// A partial book 2 that scores as many as the book has characters.
+			string[] mcs = Enumerable.Range(16, 9).Select(i => "mc_" + i).ToArray();
+			Play.StartAt(16, mcs.Concat(Enumerable.Range(21, 8).Select(i => "enemy_" + i)).ToArray());
 			Play.Do("click UIController.OnOpenStoryBook");
 			Assert.Equal("特別編1 Secret", Engine.FindAll<GenericScrollItem>().First(i => i.data1 == "S1").Text);
 			Play.Do("click UIController.Story_GotoPage2");
 			Assert.Equal(string.Empty, Engine.FindAll<GenericScrollItem>().First(i => i.data1 == "S2").Text);
+
+			Play.StartAt(16, mcs.Concat(Enumerable.Range(21, 10).Select(i => "enemy_" + i + "=10")).Concat(new[] { "generic_6", "generic_7" }).ToArray());
+			Play.Do("click UIController.OnOpenStoryBook", "click UIController.Story_GotoPage2");
+			Assert.Equal("特別編2 Secret two", Engine.FindAll<GenericScrollItem>().First(i => i.data1 == "S2").Text);
 		}
 
 		[Fact]

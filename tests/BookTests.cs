@@ -28,6 +28,7 @@ namespace MyStalker.Tests
 			Play.FinishTalk();
 			Assert.True(G.UI.IsStoryListMenuOpen);
 			Assert.False(G.GC.EnableTouchGameplay);
+			Assert.Contains("music: ", Play.Screen());
 
 			Play.Do("click UIController.Story_GotoPage2");
 			Assert.Equal(G.GM.storiesBook2.StorySequences.Length, Items().Length);

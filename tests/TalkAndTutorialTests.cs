@@ -65,7 +65,9 @@ namespace MyStalker.Tests
 			Assert.True(G.UI.isTutorial2Running);
 			Play.Next(1);
 			Play.Do("click UIController.OnOpenStatusPanel", "wait 0.5");
+			Play.Do("click UIController.OnCloseStatusPanelAndEnableTouchGameplay", "click UIController.OnCloseStatusPanelAndEnableTouchGameplay");
 			Assert.True(G.UI.statusPanel.gameObject.activeSelf);
+			Assert.False(G.Ad.interAdContainer.activeSelf);
 			Play.Next(1);
 			Play.Do("click StatusPanel.UsePheromone", "wait 0.5", "alert No", "wait 0.5");
 			Assert.Equal(G.GM.tutorialTalks2.Items[4].Text, G.UI.ingameDialog.frameText.text);

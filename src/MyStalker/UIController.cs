@@ -941,7 +941,7 @@ namespace MyStalker
 								ShowUIPanel();
 
 								G.GC.EnableTouchGameplay = false;
-							});
+							}, replay: true);
 							
 							HideUIPanel();	
 						};
@@ -981,7 +981,7 @@ namespace MyStalker
                                                          ShowUIPanel();
 
                                                          G.GC.EnableTouchGameplay = false;
-                                                     });
+                                                     }, replay: true);
                                                     HideUIPanel();
                                                 };
                         }
@@ -1000,14 +1000,12 @@ namespace MyStalker
                     if (story.CharacterUnlocked != string.Empty)
                         isUnlocked = isUnlocked && (G.Profile.IsEnemiesUnlockedByResourceIds(story.CharacterUnlocked));
 
-                    // This check compares against an unweighted sum, which differs from the 3x
-                    // enemy weighting used in UnlockPercentage, so the two totals are not
-                    // interchangeable.
+                    // Enemies weigh three, as in UnlockPercentage.
                     if (story.CompleteBook1)
-                        isUnlocked = isUnlocked && (G.Profile.TotalBook1Unlocked == (GameMaster.CurrentMaximumEnemyBook1 + GameMaster.CurrentMaximumGenericBook1 + GameMaster.CurrentMaximumMCBook1));
+                        isUnlocked = isUnlocked && (G.Profile.TotalBook1Unlocked == (GameMaster.CurrentMaximumEnemyBook1 * 3 + GameMaster.CurrentMaximumGenericBook1 + GameMaster.CurrentMaximumMCBook1));
 
                     if (story.CompleteBook2)
-                        isUnlocked = isUnlocked && (G.Profile.TotalBook2Unlocked == (GameMaster.CurrentMaximumEnemyBook2 + GameMaster.CurrentMaximumGenericBook2 + GameMaster.CurrentMaximumMCBook2));
+                        isUnlocked = isUnlocked && (G.Profile.TotalBook2Unlocked == (GameMaster.CurrentMaximumEnemyBook2 * 3 + GameMaster.CurrentMaximumGenericBook2 + GameMaster.CurrentMaximumMCBook2));
                     
 				    if(!isUnlocked)
                     {
@@ -1038,7 +1036,7 @@ namespace MyStalker
 								ShowUIPanel();
 
 								G.GC.EnableTouchGameplay = false;
-							});
+							}, replay: true);
 							
 							HideUIPanel();
 						};
@@ -1341,9 +1339,10 @@ namespace MyStalker
 
         public void OnCloseStatusPanelAndEnableTouchGameplay()
         {
-            // This uses the same interstitial pacing as CloseScreen and shares its counter. The
-            // counter is advanced before the input check, so it counts even when the close is then
-            // refused.
+            // This uses the same interstitial pacing as CloseScreen and shares its counter. Only a
+            // close that goes through counts.
+			if (!UIController.Instance.allowUIButtonInput) return;
+
             if (G.Profile.CurrentLevel >= G.Profile.InterAdWhenBackFromThisLv)
             {
 				numberOfTimesBackToGame ++;
@@ -1368,10 +1367,6 @@ namespace MyStalker
 
             }
 
-			// When UI input is blocked, the ad counter has already been advanced, but the panel
-			// stays open.
-			if (!UIController.Instance.allowUIButtonInput) return;
-            
             OnCloseStatusPanel(reEnableTouchGameplay: true);
         }
 

@@ -62,6 +62,21 @@ namespace MyStalker.Tests
 		}
 
 		[Fact]
+		public void ATappedInterstitialLinkOpensOnceAfterTwoInterstitials()
+		{
+			StartAt(3);
+			Play.Do("alert Open");
+			G.GM.listInterAds = new List<GameAd> { new GameAd { order = 1, url = "http://ads.example/pre/ad/interAd.html", chance = 100 } };
+			G.Ad.ShowInterAd();
+			Play.Do("click AdController.InterAd_Back");
+			G.Ad.ShowInterAd();
+			G.Ad.interAd.TapLink("http://shop.example/item");
+			Play.Do("wait 0.1");
+
+			Assert.Single(Engine.OpenedUrls, "http://shop.example/item");
+		}
+
+		[Fact]
 		public void TheWallAndSpecialAdsOpenAndTheBackKeyClosesThem()
 		{
 			StartAt(3);
@@ -114,6 +129,20 @@ namespace MyStalker.Tests
 		}
 
 		[Fact]
+		public void TheBannerStaysHiddenAcrossAReloadWhileAnAlertIsUp()
+		{
+			StartAt(3);
+			Play.Do("alert Open");
+			G.GM.listBannerAds = new List<GameAd> { new GameAd { order = 1, url = "http://ads.example/pre/ad/banner.html", chance = 100 } };
+			NativeAlert.Show("A", "first", "OK", () => { });
+			Play.Do("wait 10");
+			Assert.False(G.Ad.bottomWebviewBannerAd.visible);
+			Play.Do("alert OK");
+
+			Assert.True(G.Ad.bottomWebviewBannerAd.visible);
+		}
+
+		[Fact]
 		public void ThePromptsAskForAReviewOnOddLevelsAndForSharingFromLevelThree()
 		{
 			StartAt(3);
@@ -159,12 +188,12 @@ namespace MyStalker.Tests
 			SNSTwitterFeature twitter = SNSTwitterFeature.instance;
 			SNSFacebookFeature facebook = SNSFacebookFeature.instance;
 			Play.Do("wait 0.1");
-			twitter.PostMessage("hello");
+			twitter.PostMessage("hello", new byte[] { 1, 2 });
 			facebook.PostImage(new byte[] { 1 }, "picture", null);
-			Assert.DoesNotContain("Tweet: hello", Play.Log);
+			Assert.DoesNotContain("Tweet: hello (2 bytes of image)", Play.Log);
 			Play.Do("wait 0.1");
 
-			Assert.Contains("Tweet: hello", Play.Log);
+			Assert.Contains("Tweet: hello (2 bytes of image)", Play.Log);
 			Assert.Contains("Facebook post: picture (1 bytes of image)", Play.Log);
 		}
 

@@ -72,7 +72,8 @@ namespace MyStalker.Tests
 		public void ThePaidShopGivesTheItemAndClosesWhileItsPagesFollowWhatIsOwned()
 		{
 			Start("exp_x2=1");
-			Play.Do("click UIController.OnOpenShopPage", "wait 0.1");
+			G.GM.listBannerAds = new System.Collections.Generic.List<GameAd> { new GameAd { order = 1, url = "http://ads.example/pre/ad/banner.html", chance = 100 } };
+			Play.Do("click UIController.OnOpenShopPage", "wait 8");
 			ShopPage shop = G.UI.shopPage.GetComponent<ShopPage>();
 			Assert.True(shop.x3Panel.activeSelf);
 			Assert.False(shop.btnBuyX2.activeSelf);

@@ -268,9 +268,9 @@ namespace MyStalker
 				admobBanner.Hide ();
 			}
 
-			// Calling this with true reactivates the web view even when the admob branch just hid
-			// it. It does not check temporaryHideAds.
-			ShowBannerAd (true);
+			// Shows the banner only where the branches above do.
+			if (bottomWebviewIconAd.gameObject.activeSelf)
+				ShowBannerAd (true);
 		}
 		
 		void CheckBannerUrlAndShow()
@@ -326,8 +326,8 @@ namespace MyStalker
 				
 				interAd.SetShowSpinnerWhenLoading(true);
 				
-				// Subscribes again on every call, so repeated interstitials add more handlers and
-				// can open a link more than once.
+				// Subscribes once, however many interstitials are shown.
+				interAd.OnReceivedMessage -= OnUni_ReceivedMessage;
 				interAd.OnReceivedMessage += OnUni_ReceivedMessage;
 				interAd.Show();
 				interAd.Load ();
@@ -355,6 +355,7 @@ namespace MyStalker
 				
 				specialAd.SetShowSpinnerWhenLoading (true);
 				
+				specialAd.OnReceivedMessage -= OnUni_ReceivedMessage;
 				specialAd.OnReceivedMessage += OnUni_ReceivedMessage;
 				specialAd.backButtonEnable = false;
 				specialAd.Show();
@@ -399,6 +400,7 @@ namespace MyStalker
 		
 		public void ShowBannerAd(bool isShow)
 		{
+			if (isShow && temporaryHideAds) return;
 			if (isShow) {
 				if (_bannerAdUrl.ToLower() == "admob") {
 					admobBanner.Show();

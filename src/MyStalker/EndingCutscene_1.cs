@@ -291,11 +291,14 @@ namespace MyStalker
             // break.
             this.lbl_talkText.text = text.Replace("\\n", Environment.NewLine).Trim();
             // Length is measured on the raw text before replacement; at 45 characters or more the
-            // size drops to 28. fontSize is not used, and a shorter text keeps whatever size was
-            // set last.
+            // size drops to 28. A shorter text takes fontSize, 0 meaning the default.
             if (text.Length >= 45)
             {
                 lbl_talkText.fontSize = 28;
+            }
+            else
+            {
+                lbl_talkText.fontSize = fontSize == 0 ? GameMaster.DEFAULT_FONT_SIZE : fontSize;
             }
         }
     }

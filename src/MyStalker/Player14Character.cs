@@ -31,7 +31,6 @@ namespace MyStalker
 
 			Vector3 position = enemy.weaponPos.position;
 
-            G.UI.PlaySound(attackSound);
 			animator.Play("Attk");
 
 			// Range with ints excludes the upper bound, so rand is 1, 2 or 3, each with a one in
@@ -67,7 +66,6 @@ namespace MyStalker
 			{
 				weapon = weapon_cat;
 
-				// attackSound has already played above, so each attack plays two sounds.
 				G.UI.PlaySound(attackSoundCat);
 			}
 			else

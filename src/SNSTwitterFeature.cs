@@ -24,6 +24,7 @@ public class SNSTwitterFeature : MonoBehaviour {
     }
 
     string _currentMessage;
+    byte[] _currentImage;
 
     public Action onLoginSucceeded;
     public Action<bool> onPostCompleted;
@@ -47,7 +48,10 @@ public class SNSTwitterFeature : MonoBehaviour {
         if (string.IsNullOrEmpty(_currentMessage))
             return;
 
-        Prime31.TwitterAndroid.postStatusUpdate(_currentMessage);
+        if (_currentImage != null)
+            Prime31.TwitterAndroid.postStatusUpdate(_currentMessage, _currentImage);
+        else
+            Prime31.TwitterAndroid.postStatusUpdate(_currentMessage);
         EtceteraAndroid.showAlert("Twitter", Language.Get("TweetSuccess", "CommonStrings"), "OK");
     }
 
@@ -69,7 +73,7 @@ public class SNSTwitterFeature : MonoBehaviour {
     }
 
     /// <summary>
-    /// When logged out the message waits for login, and the image is then dropped.
+    /// When logged out the message and the image wait for login.
     /// </summary>
     public void PostMessage(string message, byte[] image = null)
     {
@@ -77,6 +81,7 @@ public class SNSTwitterFeature : MonoBehaviour {
         if (!Prime31.TwitterAndroid.isLoggedIn())
         {
             _currentMessage = message;
+            _currentImage = image;
             Prime31.TwitterAndroid.showLoginDialog(false);
         }
         else

@@ -7,13 +7,17 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Threading;
 using UnityEngine;
 
 namespace MyStalker.Host
 {
 	public static class Commands
 	{
-		public const string Help = "commands: wait S | tap enemy N | tap X Y | click Type[.N].Method [args] | alert TEXT | pause | resume | key escape | screen | quit";
+		public const string Help = "commands: wait S | tap enemy N | tap X Y | click Type[.N].Method [args] | alert TEXT | link VIEW URL | pause | resume | key escape | screen | quit";
+
+		/// <summary>Between pause and resume the app runs no frames while real time passes.</summary>
+		static bool paused;
 
 		/// <summary>Carries out one command line; false once the game quits.</summary>
 		public static bool Run(string line, Action<string> output)
@@ -29,7 +33,10 @@ namespace MyStalker.Host
 			string rest = line.Trim().Substring(words[0].Length).Trim();
 			switch (words[0])
 			{
-				case "wait": Engine.RunSeconds(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
+				case "wait":
+					if (paused) Thread.Sleep(TimeSpan.FromSeconds(Num(words[1])));
+					else Engine.RunSeconds(Num(words[1]));
+					break;
 				case "tap":
 					Vector2 point = words[1] == "enemy" ? EnemyPoint(int.Parse(words[2])) : new Vector2(Num(words[1]), Num(words[2]));
 					EasyTouch.Tap(point);
@@ -40,8 +47,12 @@ namespace MyStalker.Host
 					if (!EtceteraAndroid.PressButton(rest)) output("no alert button " + rest);
 					Engine.RunFrame();
 					break;
-				case "pause": Engine.SendPause(true); break;
-				case "resume": Engine.SendPause(false); Engine.RunFrame(); break;
+				case "link":
+					foreach (UniWebView view in Engine.FindAll<UniWebView>().Where(v => v.visible && v.gameObject.name == words[1])) view.TapLink(words[2]);
+					Engine.RunFrame();
+					break;
+				case "pause": Engine.SendPause(paused = true); break;
+				case "resume": Engine.SendPause(paused = false); Engine.RunFrame(); break;
 				case "key": Back(); Engine.RunFrame(); break;
 				case "screen": output(Screen()); break;
 				case "quit": Application.Quit(); break;

@@ -17,6 +17,12 @@ namespace MyStalker.Host
 				if (args[i] == "--data") data = args[i + 1];
 				if (args[i] == "--server") Engine.ServerRoot = Path.GetFullPath(args[i + 1]);
 				if (args[i] == "--apps") apps = args[i + 1].Split(',');
+				if (args[i] == "--screen")
+				{
+					string[] size = args[i + 1].Split('x');
+					Engine.ScreenWidth = int.Parse(size[0]);
+					Engine.ScreenHeight = int.Parse(size[1]);
+				}
 			}
 			Scenes.Start(data, apps);
 			Engine.RunFrames(3);

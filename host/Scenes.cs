@@ -20,8 +20,7 @@ namespace MyStalker.Host
 		// Lengths of the serialized arrays the game indexes.
 		static readonly Dictionary<string, int> arrayLengths = new Dictionary<string, int>
 		{
-			{ "tf_mcWalkFirstAllLv", 3 }, { "posMC", 2 }, { "posMan", 3 }, { "posEnemy", 3 }, { "ownPos", 4 },
-			{ "attackedSounds", 5 }, { "collectionTabBGs", 3 }, { "stars", 5 }, { "images", 2 },
+			{ "ownPos", 4 }, { "attackedSounds", 5 }, { "stars", 5 }, { "images", 2 },
 		};
 
 		/// <summary>Starts the player afresh: settings, prefabs, the main scene's registration, then the pre-launch scene.</summary>
@@ -159,6 +158,7 @@ namespace MyStalker.Host
 				ui.totalUnlockedLabel, ui.collectionNextPage.transform, ui.collectionPrevPage.transform, ui.collectionCompRate1.transform, ui.collectionCompRate2.transform })
 				part.transform.parent = ui.collectionScreen.transform;
 			ui.unlockPictureSprite.transform.parent = ui.unlockPictureScreen.transform;
+			ad.interAdController.transform.parent = ad.interAdContainer.transform;
 
 			// What starts hidden
 			foreach (GameObject hidden in new[] { ui.storyListScreen, ui.collectionScreen, ui.unlockPictureScreen, ui.shopPage, ui.wallAd,

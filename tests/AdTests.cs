@@ -58,6 +58,7 @@ namespace MyStalker.Tests
 			Assert.NotEmpty(G.Ad.interAdController.quoteLabel.text);
 			Play.Do("click AdController.InterAd_Back");
 			Assert.False(G.Ad.interAdContainer.activeSelf);
+			Assert.DoesNotContain("quoteLabel", Play.Screen());
 			Assert.True(G.GC.EnableTouchGameplay);
 		}
 
@@ -70,10 +71,9 @@ namespace MyStalker.Tests
 			G.Ad.ShowInterAd();
 			Play.Do("click AdController.InterAd_Back");
 			G.Ad.ShowInterAd();
-			G.Ad.interAd.TapLink("http://shop.example/item");
-			Play.Do("wait 0.1");
+			Play.Do("link interAd http://shop.example/interAd", "wait 0.1");
 
-			Assert.Single(Engine.OpenedUrls, "http://shop.example/item");
+			Assert.Single(Engine.OpenedUrls, "http://shop.example/interAd");
 		}
 
 		[Fact]

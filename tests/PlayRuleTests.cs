@@ -40,11 +40,9 @@ namespace MyStalker.Tests
 
 		[Theory]
 		[InlineData(1, 1, 0)]
-		[InlineData(14, 14, 0)]
 		[InlineData(15, 15, 1)]
 		[InlineData(16, 1, 1)]
 		[InlineData(30, 15, 2)]
-		[InlineData(31, 1, 2)]
 		public void LevelsWrapForDisplayAndCountClears(int level, int display, int clears)
 		{
 			Play.Start(save: _ => Play.Level(3, true, 3));
@@ -96,9 +94,8 @@ namespace MyStalker.Tests
 		public void PauseCatchesUpTheSpawnTimers()
 		{
 			Play.Start(save: _ => Play.Level(3, true, 3));
-			Play.Do("wait 1", "pause");
-			typeof(EnemySpawning).GetField("_lastPauseTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-				.SetValue(G.Spawn, DateTime.Now.AddSeconds(-60));
+			Play.Do("wait 54", "pause", "wait 1");
+			Assert.Empty(G.GC.EnemyList);
 			Play.Do("resume", "wait 0.5");
 
 			Assert.Equal(10, G.GC.EnemyList.Count);

@@ -29,7 +29,6 @@ namespace DG.Tweening
 		internal float duration, elapsed;
 		internal Action<float> apply;
 		internal TweenCallback onComplete;
-		internal Ease ease = Ease.Linear;
 		internal bool paused, killed;
 
 		/// <summary>Advances the tween (linear, the one ease the game uses); true once it has finished.</summary>
@@ -149,6 +148,6 @@ namespace DG.Tweening
 	{
 		public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
 
-		public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
+		public static T SetEase<T>(this T t, Ease ease) where T : Tween { return t; }
 	}
 }

@@ -27,11 +27,9 @@ namespace UnityTweetSharer
 
 		/// <summary>How the person ends the composer.</summary>
 		public TweetResult Result = TweetResult.Done;
-		public string LastTweet;
 
 		public void Tweet(string message, Action<TweetResult> callback, string imagePath = null)
 		{
-			LastTweet = message;
 			Debug.Log("Tweet composer: " + message + " [" + imagePath + "] " + Result);
 			if (callback != null) callback(Result);
 		}

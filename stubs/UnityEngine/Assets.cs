@@ -133,29 +133,24 @@ namespace UnityEngine
 	/// <summary>A GET of an http(s) URL, answered from &lt;server folder&gt;/&lt;host&gt;/&lt;path&gt;; no file gives an error.</summary>
 	public class WWW
 	{
-		public string url { get; private set; }
 		public string text { get; private set; }
-		public byte[] bytes { get; private set; }
 		public string error { get; private set; }
 		public bool isDone { get { return true; } }
 
 		public WWW(string url)
 		{
-			this.url = url;
 			Engine.Requests.Add(url);
 			Uri uri;
 			string file = Uri.TryCreate(url, UriKind.Absolute, out uri) && (uri.Scheme == "http" || uri.Scheme == "https")
 				? Path.Combine(Engine.ServerRoot, uri.Host, uri.AbsolutePath.TrimStart('/')) : null;
 			if (file != null && File.Exists(file))
 			{
-				bytes = File.ReadAllBytes(file);
-				text = Encoding.UTF8.GetString(bytes);
+				text = Encoding.UTF8.GetString(File.ReadAllBytes(file));
 			}
 			else
 			{
 				error = file == null ? "unsupported URL" : "Couldn't resolve host or 404 Not Found";
 				text = "";
-				bytes = new byte[0];
 			}
 		}
 	}

@@ -18,11 +18,10 @@ namespace UnityEngine
 
 	public class Collider2D : Behaviour
 	{
-		public Vector2 offset;
 		public Vector2 size = new Vector2(100, 100);
 
 		/// <summary>The box of the collider's size around its transform's position.</summary>
-		public Bounds bounds { get { return new Bounds(transform.position + (Vector3)offset, size); } }
+		public Bounds bounds { get { return new Bounds(transform.position, size); } }
 	}
 
 	public class BoxCollider2D : Collider2D { }
@@ -62,11 +61,10 @@ namespace UnityEngine
 	{
 		/// <summary>The state last played, for the host's screen and the tests.</summary>
 		public string currentState = "";
-		public bool playing;
 
-		public void Play(string stateName) { currentState = stateName; playing = true; }
+		public void Play(string stateName) { currentState = stateName; }
 		public void Play(string stateName, int layer, float normalizedTime) { Play(stateName); }
-		public void StopPlayback() { playing = false; }
+		public void StopPlayback() { }
 	}
 
 	public class AudioSource : Behaviour

@@ -33,7 +33,6 @@ namespace UnityEngine
 		static readonly List<Component> pendingWake = new List<Component>();
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		internal static bool sceneLoading, buildingAsset;
-		internal static int nextOrder;
 		static string levelToLoad;
 
 		/// <summary>Called once a frame after the coroutines (the tween plug-in advances here).</summary>
@@ -47,7 +46,7 @@ namespace UnityEngine
 			roots.Clear(); behaviours.Clear(); destroyQueue.Clear(); prefabs.Clear(); scenes.Clear(); keys.Clear();
 			pendingWake.Clear(); OpenedUrls.Clear(); Requests.Clear(); InstalledApps.Clear();
 			levelToLoad = null; Quitting = false; sceneLoading = buildingAsset = false;
-			Time.time = 0; Time.frameCount = 0;
+			Time.frameCount = 0;
 			PlayerPrefs.Reload();
 		}
 
@@ -90,7 +89,6 @@ namespace UnityEngine
 		public static void RunFrame()
 		{
 			Time.deltaTime = DeltaTime;
-			Time.time += DeltaTime;
 			Time.frameCount++;
 			foreach (MonoBehaviour b in Active())
 				if (!b.started && b.awoken && b.enabled && b.isActiveAndEnabled) { b.started = true; Send(b, "Start"); }
@@ -98,7 +96,8 @@ namespace UnityEngine
 				if (b.started && b.enabled && b.gameObject.activeInHierarchy) Send(b, "Update");
 			foreach (MonoBehaviour b in Active())
 			{
-				foreach (Coroutine c in b.coroutines.ToList()) Step(c, DeltaTime);
+				// A coroutine resumes from the frame after the one it started in.
+				foreach (Coroutine c in b.coroutines.ToList()) if (c.startFrame != Time.frameCount) Step(c, DeltaTime);
 				for (int i = 0; i < b.invokes.Count; i++)
 				{
 					var inv = b.invokes[i];

@@ -61,7 +61,6 @@ namespace UnityEngine
 		internal bool activeSelf_ = true;
 		internal bool isAsset;
 		internal bool keepOnLoad;
-		internal int order;
 
 		public int layer;
 
@@ -69,7 +68,6 @@ namespace UnityEngine
 		{
 			this.name = name;
 			isAsset = Engine.buildingAsset;
-			order = Engine.nextOrder++;
 			AddComponentInternal(typeof(Transform));
 			if (!isAsset) Engine.roots.Add(this);
 		}
@@ -243,6 +241,7 @@ namespace UnityEngine
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object waiting;
 		internal float waitLeft;
+		internal int startFrame;
 		internal string methodName;
 		internal MonoBehaviour owner;
 		internal bool done;
@@ -264,7 +263,7 @@ namespace UnityEngine
 
 		Coroutine StartCoroutine(IEnumerator routine, string methodName)
 		{
-			Coroutine c = new Coroutine { methodName = methodName, owner = this };
+			Coroutine c = new Coroutine { methodName = methodName, owner = this, startFrame = Time.frameCount };
 			c.stack.Push(routine);
 			coroutines.Add(c);
 			Engine.Step(c);

@@ -8,10 +8,8 @@ namespace GoogleMobileAds.Api
 
 	public class AdSize
 	{
-		public readonly int width, height;
-		AdSize(int width, int height) { this.width = width; this.height = height; }
-		public static readonly AdSize SmartBanner = new AdSize(-1, -2);
-		public static readonly AdSize MediumRectangle = new AdSize(300, 250);
+		public static readonly AdSize SmartBanner = new AdSize();
+		public static readonly AdSize MediumRectangle = new AdSize();
 	}
 
 	public class AdRequest

@@ -1,4 +1,5 @@
-// Stand-in for the ad service's banner client: keeps the banner's loaded and shown state, serves no ad.
+// Stand-in for the ad service's banner client: keeps the banner's shown state, serves no ad;
+// a loaded banner view shows unless it was hidden.
 using GoogleMobileAds.Api;
 using UnityEngine;
 
@@ -6,26 +7,26 @@ namespace GoogleMobileAds.Common
 {
 	internal class BannerClient : IGoogleMobileAdsBannerClient
 	{
-		public string AdUnitId;
 		public AdPosition Position;
-		public bool Loaded, Shown;
+		public bool Shown;
+		bool hidden;
 
 		public void CreateBannerView(string adUnitId, AdSize adSize, AdPosition position)
 		{
-			AdUnitId = adUnitId;
 			Position = position;
 		}
 
-		public void LoadAd(AdRequest request) { Loaded = true; }
+		public void LoadAd(AdRequest request) { if (!hidden) ShowBannerView(); }
 
 		public void ShowBannerView()
 		{
 			if (!Shown) Debug.Log("AdMob " + Position + " banner shown");
 			Shown = true;
+			hidden = false;
 		}
 
-		public void HideBannerView() { Shown = false; }
+		public void HideBannerView() { Shown = false; hidden = true; }
 
-		public void DestroyBannerView() { Loaded = Shown = false; }
+		public void DestroyBannerView() { Shown = false; }
 	}
 }

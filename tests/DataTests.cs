@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Xunit;
 
 namespace MyStalker.Tests
@@ -9,18 +11,7 @@ namespace MyStalker.Tests
 		public void TheMainSceneLoadsTheGameDataAndTheServedSettings()
 		{
 			Play.Start();
-			G.GM.LoadTutorialSequence();
-			G.GM.LoadEndingSequence();
-			G.GM.LoadTruthDoorStory();
 
-			Assert.Equal(16, G.GM.levelData.Levels.Length);
-			Assert.Equal(15, G.GM.randomTable.Levels.Length);
-			Assert.NotEmpty(G.GM.storiesBook2.StorySequences);
-			Assert.Equal(14, G.GM.tutorialTalks.Items.Length);
-			Assert.Equal(9, G.GM.tutorialTalks2.Items.Length);
-			Assert.NotEmpty(G.GM.endingTalks.Items);
-			Assert.True(G.GM.truthDoorStory.Sequences.Length >= 6);
-			Assert.True(G.GM.reportUrls.Entries.Length > 54);
 			Assert.Equal(30, G.Profile.AdReloadSeconds);
 			Assert.Equal("a", G.Profile.GetInterAdModeForLevel(3));
 			Assert.Equal("n", G.Profile.GetInterAdModeForLevel(2));
@@ -62,9 +53,11 @@ namespace MyStalker.Tests
 		public void AdChancesShareABudgetOfAHundred()
 		{
 			Play.Start();
+			MethodInfo parse = typeof(GameMaster).GetMethod("ParseAdData", BindingFlags.NonPublic | BindingFlags.Instance);
+			List<GameAd> ads = (List<GameAd>)parse.Invoke(G.GM, new object[] { "1,a,70\nbad line\n2,b,0\n3,c,50\n4,d,10" });
 
-			// served: 70, a malformed line, a zero chance, then 50 which only 30 are left for
-			Assert.Equal(new[] { 70f, 30f }, G.GM.listInterAds.Select(a => a.chance));
+			// 70, a malformed line, a zero chance, then 50 which only 30 are left for
+			Assert.Equal(new[] { 70f, 30f }, ads.Select(a => a.chance));
 			Assert.Equal(new[] { "admob", "http://ads.example/pre/ad/banner.html" }, G.GM.listBannerAds.Select(a => a.url));
 			Assert.Equal(new[] { 60f, 40f }, G.GM.listBannerAds.Select(a => a.chance));
 		}

@@ -77,6 +77,20 @@ namespace MyStalker.Tests
 		}
 
 		[Fact]
+		public void EachAdMobInterstitialShowsTheCentreRectangle()
+		{
+			StartAt(3);
+			Play.Do("alert Open");
+			G.GM.listInterAds = new List<GameAd> { new GameAd { order = 1, url = "admob", chance = 100 } };
+			G.Ad.ShowInterAd();
+			Assert.True(Banner("admobBannerC").Shown);
+			Play.Do("click AdController.InterAd_Back");
+			Assert.False(Banner("admobBannerC").Shown);
+			G.Ad.ShowInterAd();
+			Assert.True(Banner("admobBannerC").Shown);
+		}
+
+		[Fact]
 		public void TheWallAndSpecialAdsOpenAndTheBackKeyClosesThem()
 		{
 			StartAt(3);

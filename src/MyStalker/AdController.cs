@@ -316,6 +316,7 @@ namespace MyStalker
 			if (adToUse.ToLower() == "admob") {
 				AdRequest request = new AdRequest.Builder().Build();
 				admobBannerC.LoadAd(request);
+				admobBannerC.Show();
 			}else if (!temporaryHideAds) {
 				interAd.url = adToUse;
 				interAd.RemoveUrlScheme("http");

@@ -80,6 +80,7 @@ namespace MyStalker.Host
 			gc.floor = Child(gc.gameObject, "Floor").AddComponent<MovableRegion>();
 			gc.floor.regionCollider = gc.floor.gameObject.AddComponent<PolygonCollider2D>();
 			gc.floor.regionCollider.size = new Vector2(1000, 800);
+			gc.floor.regionCollider.points = new[] { new Vector2(-500, -400), new Vector2(500, -400), new Vector2(500, 400), new Vector2(-500, 400) };
 			gc.floor.transform.position = new Vector3(0, -400, 0);
 			gc.spawnPointsGO = Child(gc.gameObject, "SpawnPoints");
 			foreach (float x in new[] { -400f, -200f, 0f, 200f, 400f }) At(Child(gc.spawnPointsGO, "Spawn"), x, -450);

@@ -17,7 +17,7 @@ public class MovableRegion : MonoBehaviour
 				if (regionCollider.bounds.min.y < pos.y) {
 
 					if (pos.y < regionCollider.bounds.max.y) {
-						return true;
+						return regionCollider.OverlapPoint(pos);
 					}
 				}
 			}

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -36,6 +37,24 @@ namespace MyStalker.Tests
 			Play.Do("wait 56");
 
 			Assert.Equal(9, G.GC.EnemyList.Count);
+		}
+
+		[Fact]
+		public void TheFloorIsItsPolygonAndAWandererWithNoStepOnItStaysPut()
+		{
+			Play.Start(save: _ => { Play.Level(3, true, 3); PlayerPrefs.DeleteKey("first_spawn"); });
+			Play.Do("wait 1.5");
+			PolygonCollider2D floor = G.GC.floor.regionCollider;
+			floor.points = new[] { new Vector2(-500, -400), new Vector2(500, -400), new Vector2(-500, 400) };
+			Assert.True(G.GC.floor.IsInside(new Vector2(-400, -700)));
+			Assert.False(G.GC.floor.IsInside(new Vector2(400, -100)));
+
+			EnemyCharacter wanderer = G.GC.EnemyList[5];
+			Vector3 p = wanderer.transform.position - floor.transform.position, start = Vector3.zero;
+			floor.points = new[] { new Vector2(p.x - 10, p.y - 10), new Vector2(p.x + 10, p.y - 10), new Vector2(p.x, p.y + 10) };
+			Assert.True(Task.Run(() => { Play.Do("wait 2"); start = wanderer.transform.position; Play.Do("wait 10"); }).Wait(30000));
+
+			Assert.Equal(start, wanderer.transform.position);
 		}
 
 		[Theory]

@@ -57,10 +57,13 @@ public class RandomMove : MonoBehaviour {
 				
 				Vector2 conHighOrLow = this.transform.localPosition + (Vector3)randDirection * 75;
 			
-				// Picks new directions until the target lands on the floor; this never ends if no
-				// direction fits.
+				// Picks new directions until the target lands on the floor; after 64 misses the
+				// character stays put until the next wait ends, as no direction may fit.
+				int tries = 0;
 				while(!GameController.Instance.floor.IsInside(this.transform.parent.TransformPoint(conHighOrLow)))
 				{
+					if(++tries > 64)
+						return;
 					randDirectionIndex = UnityEngine.Random.Range(0,8);
 					randDirection =  GameMaster.DIRECTIONS[randDirectionIndex];
 					

@@ -26,7 +26,25 @@ namespace UnityEngine
 
 	public class BoxCollider2D : Collider2D { }
 
-	public class PolygonCollider2D : Collider2D { }
+	public class PolygonCollider2D : Collider2D
+	{
+		/// <summary>The polygon's corners, relative to its transform's position.</summary>
+		public Vector2[] points = new Vector2[0];
+
+		/// <summary>Whether the point lies inside the polygon (a ray to its right crosses an odd number of edges).</summary>
+		public bool OverlapPoint(Vector2 point)
+		{
+			bool inside = false;
+			Vector3 p = (Vector3)point - transform.position;
+			for (int i = 0, j = points.Length - 1; i < points.Length; j = i++)
+			{
+				Vector2 a = points[i], b = points[j];
+				if ((a.y > p.y) != (b.y > p.y) && p.x < a.x + (b.x - a.x) * (p.y - a.y) / (b.y - a.y))
+					inside = !inside;
+			}
+			return inside;
+		}
+	}
 
 	public class Camera : Behaviour
 	{

@@ -171,8 +171,7 @@ public class StatusPanel : MonoBehaviour
             G.GC.tutorial.NotifyStatusPanelState(1);
         }
 
-        // Here G.Ad is null-checked, but UpdateStatusPanelUI, called just above, calls
-        // G.Ad.ShowIconAd without that check.
+        // UpdateStatusPanelUI, called just above, has shown the icon ads already.
         if (G.Ad != null)
             G.Ad.ShowIconAd();
 	}
@@ -454,7 +453,8 @@ public class StatusPanel : MonoBehaviour
 
     public void UpdateStatusPanelUI()
     {
-        G.Ad.ShowIconAd();
+        if (G.Ad != null)
+            G.Ad.ShowIconAd();
 
         cologneQuantity.text = G.Profile.pheromoneCologne.ToString("0");
         // Percent of entries unlocked. Enemy entries count three each, for example 30 unlocked of

@@ -106,6 +106,9 @@ namespace MyStalker.Tests
 			Play.Do("key escape");
 			Assert.False(G.Ad.specialAdContainer.activeSelf);
 			Assert.True(G.GC.EnableTouchGameplay);
+			G.Ad.ShowSpecialAd("http://ads.example/pre/ad/interAd.html");
+			Play.Do("link specialAd http://shop.example/special", "wait 0.1");
+			Assert.Single(Engine.OpenedUrls, "http://shop.example/special");
 		}
 
 		[Fact]

@@ -94,9 +94,11 @@ namespace MyStalker.Tests
 			Start();
 			Play.Do("click UIController.OnOpenStatusPanel", "wait 0.5", "click StatusPanel.OpenSoundSetting", "click StatusPanel.BGMToggle");
 			Assert.False(G.UI.audio.isPlaying);
+			G.UI.PlayEffectMusic("door");
 			Play.Do("click StatusPanel.BGMToggle");
 			Assert.True(G.UI.audio.isPlaying);
 			Assert.Equal("bgm3", G.UI.audio.clip.name);
+			Assert.True(G.UI.audio.loop);
 			Play.Do("click StatusPanel.SoundToggle");
 			Assert.Equal(0f, NGUITools.soundVolume);
 			Play.Do("click StatusPanel.SoundToggle", "click StatusPanel.SoundToggle", "click StatusPanel.BGMToggle", "wait 6");

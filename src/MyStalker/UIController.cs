@@ -1128,14 +1128,14 @@ namespace MyStalker
             }
 
             audio.clip = Resources.Load<AudioClip>("Audio/BGM/" + musicName);
+            audio.loop = true;
             audio.Play();
         }
 
         public void PlayEffectMusic(string musicName)
         {
             audio.clip = Resources.Load<AudioClip>("Audio/Effect/" + musicName);
-            // loop is set to false here and never set back by PlayMusic, so later music keeps
-            // whatever loop setting was last applied.
+            // The effect plays once; PlayMusic sets loop back for the music.
             audio.loop = false;
             audio.Play();            
         }

@@ -9,6 +9,7 @@ public class NativeAlert : MonoBehaviour
 	private static List<AlertParams> alertQueue = new List<AlertParams>();
 
 	private static Action<string> _cachedAlertButtonClickedEvent;
+	private static Action _cachedAlertCancelledEvent;
 
 	private bool isAlertDisplay = false;
 	// Use this for initialization
@@ -28,12 +29,14 @@ public class NativeAlert : MonoBehaviour
 
 		EtceteraAndroidManager.clearAllAlertButtonClickedEvent();
 
-		EtceteraAndroidManager.alertCancelledEvent += () => {
+		EtceteraAndroidManager.alertCancelledEvent -= _cachedAlertCancelledEvent;
+		_cachedAlertCancelledEvent = () => {
 
 			isAlertDisplay = false;
 			G.Ad.ReDisplayAds();
 		
 		};
+		EtceteraAndroidManager.alertCancelledEvent += _cachedAlertCancelledEvent;
 
 		_cachedAlertButtonClickedEvent = (string button) => 
 		{

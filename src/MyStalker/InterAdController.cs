@@ -110,7 +110,7 @@ namespace MyStalker
 					backgroundTexture.mainTexture = Resources.Load ("Textures/InterAd/interAdFrameBackground4") as Texture2D;
 
 					backgroundTexture_jp.gameObject.SetActive(true);
-					backgroundTexture_jp.mainTexture = Resources.Load ("Textures/InterAd/interAdFrameBackground3_jp") as Texture2D;
+					backgroundTexture_jp.mainTexture = Resources.Load ("Textures/InterAd/interAdFrameBackground4_jp") as Texture2D;
 
 				}
 				quoteLabel.text = Language.Get("Enemy_"+characterData.ID, "CharacterInterAd");

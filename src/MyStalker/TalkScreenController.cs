@@ -221,6 +221,7 @@ namespace MyStalker
             _talkEnd = false;
 
             isTruthDoorSequences = true;
+            _replay = false;
             
             ClearAllItems();
             talkPanel.gameObject.SetActive(true);
@@ -235,7 +236,6 @@ namespace MyStalker
 
             //12連星登場シーンの場合、曲のストップ
             G.UI.StopMusic();
-            _replay = false;
         }
 
         /// <summary>

@@ -380,14 +380,15 @@ namespace MyStalker
 
         public void OpenScreen(int menuId)
         {
-            // Every menu id first closes an open status panel. The counter is decremented before
-            // the close so that this close does not count as a return to the game toward the
-            // interstitial.
+            // Every menu id first closes an open status panel. Where the close counts a return to
+            // the game toward the interstitial, the counter is decremented before it, so that this
+            // close does not count.
             if (menuId == 0) // collection
             {
                 if (statusPanel.gameObject.activeSelf)
                 {
-                    numberOfTimesBackToGame--;
+                    if (G.Profile.CurrentLevel >= G.Profile.InterAdWhenBackFromThisLv)
+                        numberOfTimesBackToGame--;
                     OnCloseStatusPanelAndEnableTouchGameplay();
                 }
 
@@ -415,7 +416,8 @@ namespace MyStalker
             {
                 if (statusPanel.gameObject.activeSelf)
                 {
-                    numberOfTimesBackToGame--;
+                    if (G.Profile.CurrentLevel >= G.Profile.InterAdWhenBackFromThisLv)
+                        numberOfTimesBackToGame--;
                     OnCloseStatusPanelAndEnableTouchGameplay();
                 }
 
@@ -448,7 +450,8 @@ namespace MyStalker
             {
                 if (statusPanel.gameObject.activeSelf)
                 {
-                    numberOfTimesBackToGame--;
+                    if (G.Profile.CurrentLevel >= G.Profile.InterAdWhenBackFromThisLv)
+                        numberOfTimesBackToGame--;
                     OnCloseStatusPanelAndEnableTouchGameplay();
                 }
 
@@ -473,7 +476,8 @@ namespace MyStalker
             {
                 if (statusPanel.gameObject.activeSelf)
                 {
-                    numberOfTimesBackToGame--;
+                    if (G.Profile.CurrentLevel >= G.Profile.InterAdWhenBackFromThisLv)
+                        numberOfTimesBackToGame--;
                     OnCloseStatusPanelAndEnableTouchGameplay();
                 }
 
@@ -496,7 +500,8 @@ namespace MyStalker
             {
                 if (statusPanel.gameObject.activeSelf)
                 {
-                    numberOfTimesBackToGame--;
+                    if (G.Profile.CurrentLevel >= G.Profile.InterAdWhenBackFromThisLv)
+                        numberOfTimesBackToGame--;
                     OnCloseStatusPanelAndEnableTouchGameplay();
                 }
 

@@ -104,7 +104,7 @@ namespace MyStalker.Host
 			gc.tutorial.enemyInitialPos = Pos(gc, "TutEnemyInitial", 700, -400);
 			gc.tutorial.IntroEnemyPos = Pos(gc, "TutEnemyIntro", 150, -400);
 			gc.tutorial.IntroPos2 = Pos(gc, "TutIntro2", 300, -300);
-			gc.endingCutscene = Child(gc.gameObject, "EndingCutscene").AddComponent<EndingCutscene_1>();
+			gc.endingCutscene = Child(gc.gameObject, "EndingCutscene").AddComponent<EndingCutscene>();
 			gc.endingCutscene.gameplayerRoot = gc.gameplayRoot;
 			gc.endingCutscene.posMC = new[] { Pos(gc, "EndMc1", -200, -300), Pos(gc, "EndMc2", -100, -300) };
 			gc.endingCutscene.posMan = new[] { Pos(gc, "EndMan1", -700, -300), Pos(gc, "EndMan2", -350, -300), Pos(gc, "EndMan3", -300, -300) };

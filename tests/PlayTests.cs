@@ -86,7 +86,7 @@ namespace MyStalker.Tests
 			Assert.True(G.GC.endingCutscene.container.activeSelf, Play.Screen() + string.Join("\n", Play.Log.TakeLast(30)));
 			for (int i = 0; i < 7; i++) Play.Do("click IngameDialog.OnButtonClick", "wait 1.5");
 			Assert.True(G.GC.endingCutscene.obj_talkContainer.activeSelf);
-			for (int i = 0; i < G.GM.endingTalks.Items.Length; i++) Play.Do("click EndingCutscene_1.NextSequence");
+			for (int i = 0; i < G.GM.endingTalks.Items.Length; i++) Play.Do("click EndingCutscene.NextSequence");
 			Play.Do("wait 3");
 			Assert.Equal("N16 step 0", G.Talk.frameText.text);
 			Play.FinishTalk();

@@ -3,9 +3,9 @@ using UnityEngine;
 namespace MyStalker
 {
 	/// <summary>
-	/// Empty component.
+	/// The ending cutscene; its fields and steps are in EndingCutscene.Sequence.cs.
 	/// </summary>
-	public class EndingCutscene : MonoBehaviour
+	public partial class EndingCutscene : MonoBehaviour
 	{
 	}
 }

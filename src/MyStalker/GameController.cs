@@ -16,7 +16,7 @@ namespace MyStalker
         public List<EnemyCharacter> enemyList = new List<EnemyCharacter>();
         public List<EnemyCharacter> targetList = new List<EnemyCharacter>();
         public MovableRegion floor;
-        public EndingCutscene_1 endingCutscene;
+        public EndingCutscene endingCutscene;
         public Tutorial tutorial;
 
 

@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace MyStalker
 {
-    public class EndingCutscene_1 : MonoBehaviour
+    public partial class EndingCutscene : MonoBehaviour
     {
         public GameObject container;
         public GameObject obj_talkContainer;

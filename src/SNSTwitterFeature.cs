@@ -14,8 +14,8 @@ public class SNSTwitterFeature : MonoBehaviour {
             if (_singleton == null)
             {
                 Prime31.TwitterAndroid.init("YOUR_TWITTER_CONSUMER_KEY", "YOUR_TWITTER_CONSUMER_SECRET", "twitterplugin");
-                var fbManager = new GameObject("SNSTwitterFeature");
-                _singleton = fbManager.AddComponent<SNSTwitterFeature>();
+                var twitterManager = new GameObject("SNSTwitterFeature");
+                _singleton = twitterManager.AddComponent<SNSTwitterFeature>();
                 DontDestroyOnLoad(_singleton);
             }
 

@@ -568,50 +568,50 @@ namespace MyStalker
 		string pickAnAd(int type)
 		{
 			if (type == 0) {
-				float randomed00 = UnityEngine.Random.Range (0.0f, 1.0f) * 100.0f;
-				float count00 = 0.0f;
+				float roll = UnityEngine.Random.Range (0.0f, 1.0f) * 100.0f;
+				float runningTotal = 0.0f;
 				
 				foreach (GameAd ad in G.GM.listBannerAds)
 				{
-					count00 += ad.chance;
+					runningTotal += ad.chance;
 					
-					if (count00 >= randomed00) {
+					if (runningTotal >= roll) {
 						return ad.url;
 					}
 				}
 			}else if (type == 1) {
-				float randomed00 = UnityEngine.Random.Range (0.0f, 1.0f) * 100.0f;
-				float count00 = 0.0f;
+				float roll = UnityEngine.Random.Range (0.0f, 1.0f) * 100.0f;
+				float runningTotal = 0.0f;
 				
 				foreach (GameAd ad in G.GM.listTopIconAds)
 				{
-					count00 += ad.chance;
+					runningTotal += ad.chance;
 					
-					if (count00 >= randomed00) {
+					if (runningTotal >= roll) {
 						return ad.url;
 					}
 				}
 			}else if (type == 2) {
-				float randomed00 = UnityEngine.Random.Range (0.0f, 1.0f) * 100.0f;
-				float count00 = 0.0f;
+				float roll = UnityEngine.Random.Range (0.0f, 1.0f) * 100.0f;
+				float runningTotal = 0.0f;
 				
 				foreach (GameAd ad in G.GM.listInterAds)
 				{
-					count00 += ad.chance;
+					runningTotal += ad.chance;
 					
-					if (count00 >= randomed00) {
+					if (runningTotal >= roll) {
 						return ad.url;
 					}
 				}
 			}else if (type == 3) {
-				float randomed00 = UnityEngine.Random.Range (0.0f, 1.0f) * 100.0f;
-				float count00 = 0.0f;
+				float roll = UnityEngine.Random.Range (0.0f, 1.0f) * 100.0f;
+				float runningTotal = 0.0f;
 				
 				foreach (GameAd ad in G.GM.listBottomIconAds)
 				{
-					count00 += ad.chance;
+					runningTotal += ad.chance;
 					
-					if (count00 >= randomed00) {
+					if (runningTotal >= roll) {
 						return ad.url;
 					}
 				}

@@ -69,9 +69,9 @@ namespace MyStalker
 			}else{
 				// Any index other than 0 picks at random: a 1 in 4 chance of Idle2, otherwise
 				// Idle.
-				int flag = UnityEngine.Random.Range (0, 4);
+				int roll = UnityEngine.Random.Range (0, 4);
 
-				if (flag == 0)
+				if (roll == 0)
 				{
 					animator.Play("Idle2");
 					

@@ -35,13 +35,13 @@ namespace MyStalker
 			
 			G.UI.PlaySound(interAdSound);
 			
-			int pickMC = 0;
+			int pick = 0;
 			System.Collections.Generic.List<string> unlockList = G.Profile.GetUnlockedCharacters(CharacterType.Enemy);
 			unlockList.Insert(0,"0");
 			unlockList.Insert(0,"1");
-			pickMC = UnityEngine.Random.Range (0, unlockList.Count);
+			pick = UnityEngine.Random.Range (0, unlockList.Count);
 
-			if(pickMC == 0)
+			if(pick == 0)
 			{
 				this.titleTexture.gameObject.SetActive (true);
 				titleTexture.mainTexture = Resources.Load ("Textures/InterAd/interAdFrameTitleMan") as Texture2D;
@@ -52,7 +52,7 @@ namespace MyStalker
 
 				backgroundTexture_jp.gameObject.SetActive(false);
 				characterMCTexture.gameObject.SetActive(false);
-			}else if(pickMC ==1 )
+			}else if(pick ==1 )
 			{
 
 
@@ -70,7 +70,7 @@ namespace MyStalker
 
 				characterMCTexture.gameObject.SetActive(true);
 			}else{
-				characterData = G.Profile.GetCharacterData(CharacterType.Enemy, unlockList[pickMC]);
+				characterData = G.Profile.GetCharacterData(CharacterType.Enemy, unlockList[pick]);
 
 
 				path = "enemy"+characterData.ResourceId;

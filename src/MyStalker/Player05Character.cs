@@ -31,13 +31,13 @@ namespace MyStalker
 
 			animator.Play("Attk");
 
-			GameObject obj_coffee = NGUITools.AddChild(G.GC.gameplayRoot,pf_obj_bag);
-			obj_coffee.transform.position = tf_handPos.position;
+			GameObject obj_bag = NGUITools.AddChild(G.GC.gameplayRoot,pf_obj_bag);
+			obj_bag.transform.position = tf_handPos.position;
 			
-			obj_coffee.transform.DOMove(attackPos,attackSpeed).OnComplete(()=>
+			obj_bag.transform.DOMove(attackPos,attackSpeed).OnComplete(()=>
 			{
 				G.UI.PlaySound(attackSound);
-				Destroy(obj_coffee);
+				Destroy(obj_bag);
 
 				enemy.OnUnconcious("UnconciousLv5");
 			

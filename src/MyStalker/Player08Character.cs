@@ -29,13 +29,13 @@ namespace MyStalker
 
 			animator.Play("Attk");
 
-			GameObject obj_coffee = NGUITools.AddChild(G.GC.gameplayRoot,pf_obj_watermelon);
-			obj_coffee.transform.position = tf_handPos.position;
+			GameObject obj_watermelon = NGUITools.AddChild(G.GC.gameplayRoot,pf_obj_watermelon);
+			obj_watermelon.transform.position = tf_handPos.position;
 			
-			obj_coffee.transform.DOMove(attackPos,attackSpeed).OnComplete(()=>
+			obj_watermelon.transform.DOMove(attackPos,attackSpeed).OnComplete(()=>
 			{
 				G.UI.PlaySound(attackSound);
-				Destroy(obj_coffee);
+				Destroy(obj_watermelon);
 
 				enemy.OnUnconcious ("UnconciousLv8");
 

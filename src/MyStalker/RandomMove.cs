@@ -55,26 +55,26 @@ public class RandomMove : MonoBehaviour {
 	
 				Vector2 randDirection =  GameMaster.DIRECTIONS[randDirectionIndex];
 				
-				Vector2 conHighOrLow = this.transform.localPosition + (Vector3)randDirection * 75;
+				Vector2 targetPos = this.transform.localPosition + (Vector3)randDirection * 75;
 			
 				// Picks new directions until the target lands on the floor; after 64 misses the
 				// character stays put until the next wait ends, as no direction may fit.
 				int tries = 0;
-				while(!GameController.Instance.floor.IsInside(this.transform.parent.TransformPoint(conHighOrLow)))
+				while(!GameController.Instance.floor.IsInside(this.transform.parent.TransformPoint(targetPos)))
 				{
 					if(++tries > 64)
 						return;
 					randDirectionIndex = UnityEngine.Random.Range(0,8);
 					randDirection =  GameMaster.DIRECTIONS[randDirectionIndex];
 					
-					conHighOrLow = this.transform.localPosition + (Vector3)randDirection * 75;
+					targetPos = this.transform.localPosition + (Vector3)randDirection * 75;
 			
 				}
 					
 				
 				character.Walk();
 			
-				this.transform.DOMove(this.transform.parent.TransformPoint(conHighOrLow), stepTime).SetEase(Ease.Linear).OnComplete(() => 
+				this.transform.DOMove(this.transform.parent.TransformPoint(targetPos), stepTime).SetEase(Ease.Linear).OnComplete(() => 
 				{ 
 					
 					//EnemyCharacter

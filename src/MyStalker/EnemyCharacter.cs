@@ -84,7 +84,6 @@ namespace MyStalker
                 // A negative gap is ignored; the timer stays as it was.
                 if (diffTime < 0)
                 {
-                    diffTime = 0;
                     return;
                 }
 

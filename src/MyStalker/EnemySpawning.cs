@@ -227,7 +227,6 @@ namespace MyStalker
 
             if (diffTime < 0)
             {
-                diffTime = 0;
                 return;
             }
 
@@ -313,7 +312,6 @@ namespace MyStalker
 
                 if (diffTime < 0)
                 {
-                    diffTime = 0;
                     return;
                 }
 

@@ -188,8 +188,7 @@ namespace MyStalker
                 var boy = NGUITools.AddChild(gameplayRoot, UnityEngine.Resources.Load<GameObject>("Prefabs/Others/Boy"));
                 boy.transform.position = manPosition.transform.position;
                 
-                var playerComp = mcObject.GetComponent<PlayerCharacter>();
-                this.mc = playerComp;
+                this.mc = mcObject.GetComponent<PlayerCharacter>();
                 G.Profile.UnlockCharacter(0, "1", 0);
 
                 tutorial.StartTutorial();
@@ -212,8 +211,7 @@ namespace MyStalker
             else
             {
                 var mcObject = NGUITools.AddChild(gameplayRoot, UnityEngine.Resources.Load<GameObject>("Prefabs/MC/" + levelData.MainCharacterPrefab));
-                var playerComp = mcObject.GetComponent<PlayerCharacter>();
-                this.mc = playerComp;
+                this.mc = mcObject.GetComponent<PlayerCharacter>();
                 G.Profile.UnlockCharacter(0, "2", 0);
                 mcObject.transform.position = mcSpawnPoint.transform.position;
 
@@ -336,8 +334,7 @@ namespace MyStalker
             }
             
 			var mcObject = NGUITools.AddChild(gameplayRoot, UnityEngine.Resources.Load<GameObject>("Prefabs/MC/" + levelData.MainCharacterPrefab));
-			var playerComp = mcObject.GetComponent<PlayerCharacter>();
-			this.mc = playerComp;
+			this.mc = mcObject.GetComponent<PlayerCharacter>();
             G.Profile.UnlockCharacter(0, levelData.Level.ToString(), 0);
 
             // Three start paths: level 1 spawns in place; a later level with zero experience plays

@@ -698,7 +698,7 @@ namespace MyStalker
 		//get random enemy
 		public string GetRandomEnemyResourceId(bool isUsePheromone, bool isUnlockRarePheromone, bool isUnlockSuperRarePheromone, int level)
 		{
-			return GetRandomEnemyId.Get(isUsePheromone, isUnlockRarePheromone, isUnlockSuperRarePheromone, level).ToString();
+			return GetRandomEnemyId.Get(isUsePheromone, isUnlockRarePheromone, isUnlockSuperRarePheromone, level);
 		}
 
 		/// <summary>

@@ -101,10 +101,10 @@ namespace MyStalker
 		{
 			container.SetActive( false );			
 			
-			G.UI.OpenScreen( (int)ScreenOffset.Collection );
+			G.UI.OpenScreen( ScreenOffset.Collection );
 			G.UI.OnOpenCollectionBook();
 			
-			G.UI.OpenScreen( (int)ScreenOffset.ProfileScreen[ (int)CharacterType.Enemy ] );
+			G.UI.OpenScreen( ScreenOffset.ProfileScreen[ CharacterType.Enemy ] );
 			G.UI.profileScreenEnemy.ShowInfo( this.data.Type, this.data.ID );
 		}
 		

@@ -57,9 +57,6 @@ namespace MyStalker
 			Debug.Log( gameObject.name + " Dispose " + enemy.gameObject.name );
 			Facing(!enemy.facingLeft);
 
-			// This value is never read below.
-			Vector3 enemyPos = enemy.sprite.transform.position;
-
 			animator.Play("Dispose");
 
 			G.UI.PlaySound(disposeSound);

@@ -772,10 +772,7 @@ public class Profile : MonoBehaviour
 	{
 		get
 		{
-			int val = 0;
-			val = MCBook1Unlocked + EnemyBook1Unlocked + GenericBook1Unlocked;
-			
-			return val;
+			return MCBook1Unlocked + EnemyBook1Unlocked + GenericBook1Unlocked;
 		}
 	}
 	
@@ -784,10 +781,7 @@ public class Profile : MonoBehaviour
 	{
 		get
 		{
-			int val = 0;
-			val = MCBook2Unlocked  + EnemyBook2Unlocked + GenericBook2Unlocked;
-			
-			return val;
+			return MCBook2Unlocked  + EnemyBook2Unlocked + GenericBook2Unlocked;
 		}
 	}
 	
@@ -1480,7 +1474,6 @@ public class Profile : MonoBehaviour
 
     public string NearestUnlockedCharacterToTheRight(int type, int index)
     {
-        int idx = index;
         int lowestLimit = -1;
         int highestLimit = -1;
         string prefix = string.Empty;
@@ -1545,8 +1538,7 @@ public class Profile : MonoBehaviour
                     nearestIndexFromLeft = i;
                 else if (i > index)
                 {
-                    idx = i;
-                    return idx.ToString();
+                    return i.ToString();
                 }
 			}
 		}
@@ -1625,7 +1617,6 @@ public class Profile : MonoBehaviour
 
     public string NearestUnlockedCharacterToTheLeft(int type, int index)
     {
-        int idx = index;
         int lowestLimit = -1;
         int highestLimit = -1;
         string prefix = string.Empty;
@@ -1691,8 +1682,7 @@ public class Profile : MonoBehaviour
                     nearestIndexFromLeft = i;
                 else if(i < index)
                 {
-                    idx = i;
-                    return idx.ToString();
+                    return i.ToString();
                 }
 			}
 		}
@@ -1743,11 +1733,9 @@ public class Profile : MonoBehaviour
 
 	public int GetClearTimes()
 	{
-		// The division is integer division before the cast, so this counts finished blocks of 15
-		// levels. Level 14 gives 0, 15 gives 1 and 31 gives 2.
-		float _timesOfTwentyFiveLevel = (float)(this.CurrentLevel / 15);
-		int _sucess = (int)Mathf.Floor(_timesOfTwentyFiveLevel);
-		return _sucess;
+		// Integer division, so this counts finished blocks of 15 levels. Level 14 gives 0, 15
+		// gives 1 and 31 gives 2.
+		return this.CurrentLevel / 15;
 	}
 	#endregion
 	private bool _bgmOn  = true;
@@ -1757,7 +1745,7 @@ public class Profile : MonoBehaviour
 	{
         // Uses the Android package manager through JNI, so this only works on Android.
         AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject ca = (AndroidJavaObject)up.GetStatic<AndroidJavaObject>("currentActivity");
+        AndroidJavaObject ca = up.GetStatic<AndroidJavaObject>("currentActivity");
         AndroidJavaObject pm = ca.Call<AndroidJavaObject>("getPackageManager");
 		
 		Debug.Log(" ********LaunchOtherApp ");

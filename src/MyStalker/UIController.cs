@@ -353,28 +353,28 @@ namespace MyStalker
             // changes.
             if (_currentTab <= 2)
             {
-                mcUnlockedLabel.text = ((float)G.Profile.MCBook1Unlocked * 100.0f / GameMaster.CurrentMaximumMCBook1).ToString("N0");
+                mcUnlockedLabel.text = (G.Profile.MCBook1Unlocked * 100.0f / GameMaster.CurrentMaximumMCBook1).ToString("N0");
 
                 // Each enemy counts three times toward the total, so the enemy maximum is
                 // multiplied by 3. For example, 6 unlocked out of 4 enemies gives 6*100/12 = 50.
-                enemyUnlockedLabel.text = ((float)G.Profile.EnemyBook1Unlocked * 100.0f / (GameMaster.CurrentMaximumEnemyBook1 * 3)).ToString("N0");
+                enemyUnlockedLabel.text = (G.Profile.EnemyBook1Unlocked * 100.0f / (GameMaster.CurrentMaximumEnemyBook1 * 3)).ToString("N0");
 
-                genericUnlockedLabel.text = ((float)G.Profile.GenericBook1Unlocked * 100.0f / GameMaster.CurrentMaximumGenericBook1).ToString("N0");
+                genericUnlockedLabel.text = (G.Profile.GenericBook1Unlocked * 100.0f / GameMaster.CurrentMaximumGenericBook1).ToString("N0");
 
                 // The denominator uses the same weighting as the per-type labels: MC + 3*enemy +
                 // generic. With maxima 10, 4 and 6, the total is 28. A maximum of zero yields
                 // infinity or NaN rather than an exception, because the division is in float.
-                totalUnlockedLabel.text = ((float)G.Profile.TotalBook1Unlocked * 100.0f / (GameMaster.CurrentMaximumMCBook1 + (GameMaster.CurrentMaximumEnemyBook1 * 3) + GameMaster.CurrentMaximumGenericBook1)).ToString("N0");
+                totalUnlockedLabel.text = (G.Profile.TotalBook1Unlocked * 100.0f / (GameMaster.CurrentMaximumMCBook1 + (GameMaster.CurrentMaximumEnemyBook1 * 3) + GameMaster.CurrentMaximumGenericBook1)).ToString("N0");
             }
             else
             {
-                mcUnlockedLabel.text = ((float)G.Profile.MCBook2Unlocked * 100.0f / GameMaster.CurrentMaximumMCBook2).ToString("N0");
+                mcUnlockedLabel.text = (G.Profile.MCBook2Unlocked * 100.0f / GameMaster.CurrentMaximumMCBook2).ToString("N0");
 
-                enemyUnlockedLabel.text = ((float)G.Profile.EnemyBook2Unlocked * 100.0f / (GameMaster.CurrentMaximumEnemyBook2 * 3)).ToString("N0");
+                enemyUnlockedLabel.text = (G.Profile.EnemyBook2Unlocked * 100.0f / (GameMaster.CurrentMaximumEnemyBook2 * 3)).ToString("N0");
 
-                genericUnlockedLabel.text = ((float)G.Profile.GenericBook2Unlocked * 100.0f / GameMaster.CurrentMaximumGenericBook2).ToString("N0");
+                genericUnlockedLabel.text = (G.Profile.GenericBook2Unlocked * 100.0f / GameMaster.CurrentMaximumGenericBook2).ToString("N0");
 
-                totalUnlockedLabel.text = ((float)G.Profile.TotalBook2Unlocked * 100.0f / (GameMaster.CurrentMaximumMCBook2 + (GameMaster.CurrentMaximumEnemyBook2 * 3) + GameMaster.CurrentMaximumGenericBook2)).ToString("N0");
+                totalUnlockedLabel.text = (G.Profile.TotalBook2Unlocked * 100.0f / (GameMaster.CurrentMaximumMCBook2 + (GameMaster.CurrentMaximumEnemyBook2 * 3) + GameMaster.CurrentMaximumGenericBook2)).ToString("N0");
             }
         }
 

@@ -79,7 +79,6 @@ namespace UnityEngine
 	public static class Mathf
 	{
 		public const float Infinity = float.PositiveInfinity;
-		public static float Floor(float f) { return (float)Math.Floor(f); }
 	}
 
 	/// <summary>Unity's Random, seedable for repeatable runs.</summary>

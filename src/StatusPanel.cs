@@ -576,7 +576,7 @@ public class StatusPanel : MonoBehaviour
 
         // 0.7 is the on-level for NGUI UI sounds. Music is handled separately by BGMToggle.
         if (G.Profile.SoundOn)
-            NGUITools.soundVolume = 0.7f;
+            NGUITools.soundVolume = GameMaster.DEFAULT_SOUND_VOLUMNE;
         else
             NGUITools.soundVolume = 0f;
     }

@@ -140,7 +140,7 @@ namespace MyStalker
 			ReloadAd();
 			// The first reload comes 10 seconds after start. After that, Update uses
 			// G.Profile.AdReloadSeconds.
-			_timer = 10.0f;
+			_timer = GameMaster.AD_TIMER;
 			
 			bannerAdPlaceholder.SetActive(true);
 			topAdPlaceholder.SetActive(false);

@@ -116,7 +116,7 @@ namespace MyStalker
                 this.UnLock();
             });
             this._unconcious = true;
-            this._unconciousTimer = 30.0f;
+            this._unconciousTimer = GameMaster.UNCONCIOUS_TIME;
             this.animator.Play(clipName);
             this.PlayAttackedSound();
         }

@@ -31,15 +31,15 @@ namespace MyStalker
 
         void Start()
         {
-            this.spawnTimer = new float[10];
+            this.spawnTimer = new float[GameMaster.MAX_ENEMY_ONSCREEN];
             for (int i = 0; i < this.spawnTimer.Length; i++)
             {
-                this.spawnTimer[i] = 55f;
+                this.spawnTimer[i] = GameMaster.TIME_WAIT_BETWEEN_SPAWN;
             }
-            this.spawnedCharacter = new Character[10];
+            this.spawnedCharacter = new Character[GameMaster.MAX_ENEMY_ONSCREEN];
 
             // Autosave period for the timers; it replaces the field's starting value of 10.
-            _timer = 5.0f;
+            _timer = GameMaster.AUTOSAVE_TIME;
         }
 
         void Update()
@@ -57,11 +57,11 @@ namespace MyStalker
                             //first play
                             if (G.Profile.CurrentLevel == 1)
                             {                               
-                                    this.spawnTimer[i] = 55f;
+                                    this.spawnTimer[i] = GameMaster.TIME_WAIT_BETWEEN_SPAWN;
                                     // Level 1: no spawn while three times the enemy count already
                                     // covers the EXP still needed. With 4 enemies and 10 EXP left,
                                     // 12 >= 10, so the slot waits another 55 seconds.
-                                    if (G.GC.EnemyList.Count * 3 >= G.Profile.CurrentLevelUpExp - G.Profile.CurrentExp)
+                                    if (G.GC.EnemyList.Count * GameMaster.EXP_PER_KILL >= G.Profile.CurrentLevelUpExp - G.Profile.CurrentExp)
                                     {
 
                                     }
@@ -73,7 +73,7 @@ namespace MyStalker
                             else
                             {
                                 this.SpawnEnemy(false, i);
-                                this.spawnTimer[i] = 55f;
+                                this.spawnTimer[i] = GameMaster.TIME_WAIT_BETWEEN_SPAWN;
                             }
                         }
                     }
@@ -81,7 +81,7 @@ namespace MyStalker
                     {
                         // An occupied slot keeps its timer at full, so counting starts fresh only
                         // after its enemy is gone.
-                        this.spawnTimer[i] = 55f;
+                        this.spawnTimer[i] = GameMaster.TIME_WAIT_BETWEEN_SPAWN;
                     }
                 }
 
@@ -90,7 +90,7 @@ namespace MyStalker
                     _timer -= Time.deltaTime;
                     if (_timer <= 0)
                     {
-                        _timer = 5.0f;
+                        _timer = GameMaster.AUTOSAVE_TIME;
                         this.SaveSpawnTimer();
                     }
                 }
@@ -257,7 +257,7 @@ namespace MyStalker
             G.GC.EnemyList.Clear();
 
             // Every slot is filled; only slot 0 uses the pheromone pick.
-            for (int i = 0; i < 10; i++)
+            for (int i = 0; i < GameMaster.MAX_ENEMY_ONSCREEN; i++)
             {
                 if (i == 0)
                 {
@@ -279,7 +279,7 @@ namespace MyStalker
             }
             G.GC.EnemyList.Clear();
 
-            for (int i = 0; i < 10; i++)
+            for (int i = 0; i < GameMaster.MAX_ENEMY_ONSCREEN; i++)
             {
                 if (i == 0)
                 {
@@ -362,7 +362,7 @@ namespace MyStalker
                 {
                     // Saved values are consumed in key order, not by slot, so the first empty slot
                     // gets the lowest saved key, and each key is deleted once used.
-                    for (int j = 0; j < 10; j++)
+                    for (int j = 0; j < GameMaster.MAX_ENEMY_ONSCREEN; j++)
                     {
                         if (PlayerPrefs.HasKey("spawn_timer_" + j))
                         {

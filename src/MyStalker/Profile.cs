@@ -568,10 +568,10 @@ public class Profile : MonoBehaviour
 		// level 30 shows 15 again.
 		get
 		{
-			if(_currentLevel %15 == 0)
-				return 15;
+			if(_currentLevel %GameMaster.TOTAL_LEVEL == 0)
+				return GameMaster.TOTAL_LEVEL;
 			
-			return _currentLevel %15;
+			return _currentLevel %GameMaster.TOTAL_LEVEL;
 		}
 	}
 	
@@ -877,7 +877,7 @@ public class Profile : MonoBehaviour
 				}
 				
 				//We need to reset this timer, so that the next autosaving can happens again
-				_autosaveTimer = 5.0f;
+				_autosaveTimer = GameMaster.AUTOSAVE_TIME;
 			}
 			
 		}
@@ -1225,7 +1225,7 @@ public class Profile : MonoBehaviour
 		LoadEnemyOnScreen();
 		
 		//This value is used to countdown every 5 seconds and save the state of game if necessary.
-		_autosaveTimer = 5.0f; 
+		_autosaveTimer = GameMaster.AUTOSAVE_TIME; 
 
 		// Autosave only starts after the saved state is fully loaded. This keeps defaults from
 		// being written over the player's data.
@@ -1312,7 +1312,7 @@ public class Profile : MonoBehaviour
 		// Up to 10 slots are stored. Slots past the current enemy count are deleted so that
 		// enemies from an earlier save do not reappear on load. Enemies beyond the tenth are not
 		// kept.
-		for(int i=0;i<10;i++)
+		for(int i=0;i<GameMaster.MAX_ENEMY_ONSCREEN;i++)
 		{
 			if(i < enemies.Count)
 			{
@@ -1330,7 +1330,7 @@ public class Profile : MonoBehaviour
 		List<string> enemyIds = new List<string>();
 		// Reads slots 0..9 and skips missing ones, so the list keeps save order with any gaps
 		// closed up.
-		for(int i=0;i<10;i++)
+		for(int i=0;i<GameMaster.MAX_ENEMY_ONSCREEN;i++)
 		{
 			if(PlayerPrefs.HasKey("enemy_onscreen_"+i))
 			{
@@ -1432,7 +1432,7 @@ public class Profile : MonoBehaviour
 			_multiplyNumber =3;
 		}
 		
-		int _collectedExp = 3 * _multiplyNumber;
+		int _collectedExp = GameMaster.EXP_PER_KILL * _multiplyNumber;
 		
 		_currentExp += _collectedExp;
 		
@@ -1549,7 +1549,7 @@ public class Profile : MonoBehaviour
     public void CheckUnlockLevel()
     {
 		//the normal book
-        for (int i = 1; i <= 54; i++)
+        for (int i = 1; i <= GameMaster.CURRENT_MAX_REPORTED_LEVEL; i++)
         {
             if (this.CurrentLevel < i)
                 break;
@@ -1735,7 +1735,7 @@ public class Profile : MonoBehaviour
 	{
 		// Integer division, so this counts finished blocks of 15 levels. Level 14 gives 0, 15
 		// gives 1 and 31 gives 2.
-		return this.CurrentLevel / 15;
+		return this.CurrentLevel / GameMaster.TOTAL_LEVEL;
 	}
 	#endregion
 	private bool _bgmOn  = true;

@@ -55,7 +55,7 @@ public class RandomMove : MonoBehaviour {
 	
 				Vector2 randDirection =  GameMaster.DIRECTIONS[randDirectionIndex];
 				
-				Vector2 targetPos = this.transform.localPosition + (Vector3)randDirection * 75;
+				Vector2 targetPos = this.transform.localPosition + (Vector3)randDirection * GameMaster.MOVE_CHECK_RANGE;
 			
 				// Picks new directions until the target lands on the floor; after 64 misses the
 				// character stays put until the next wait ends, as no direction may fit.
@@ -67,7 +67,7 @@ public class RandomMove : MonoBehaviour {
 					randDirectionIndex = UnityEngine.Random.Range(0,8);
 					randDirection =  GameMaster.DIRECTIONS[randDirectionIndex];
 					
-					targetPos = this.transform.localPosition + (Vector3)randDirection * 75;
+					targetPos = this.transform.localPosition + (Vector3)randDirection * GameMaster.MOVE_CHECK_RANGE;
 			
 				}
 					

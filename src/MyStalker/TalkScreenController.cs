@@ -477,7 +477,7 @@ namespace MyStalker
             // 0 means no size was given and falls back to 41.
             if (fontSize == 0)
             {
-                frameText.fontSize = 41;
+                frameText.fontSize = GameMaster.DEFAULT_FONT_SIZE;
             }
             else
             {

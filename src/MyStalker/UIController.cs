@@ -175,7 +175,7 @@ namespace MyStalker
             // NGUI's global sound volume also sets the one-shot volume in PlaySound.
             if(G.Profile.SoundOn)
             {
-				NGUITools.soundVolume = 0.7f;
+				NGUITools.soundVolume = GameMaster.DEFAULT_SOUND_VOLUMNE;
             }
 			else
             {
@@ -437,7 +437,7 @@ namespace MyStalker
                 storyBookButtonSprite.GetComponent<UIButton>().normalSprite2D = storyBookSprite02;
 
                 // On the story list, the banner is shown only up to level 15.
-                if (G.Profile.CurrentLevel <= 15)
+                if (G.Profile.CurrentLevel <= GameMaster.TOTAL_LEVEL)
                 {
                     G.Ad.ShowBannerAd(true);
                 }
@@ -599,7 +599,7 @@ namespace MyStalker
         public void OnTab03Click()
         {
             // The third section is locked up to level 15.
-            if (G.Profile.CurrentLevel <= 15)
+            if (G.Profile.CurrentLevel <= GameMaster.TOTAL_LEVEL)
             {
                 NativeAlert.Show(string.Empty, "まだこちらのページを見る事はできません。", "OK", () =>
                     {
@@ -682,7 +682,7 @@ namespace MyStalker
 			
 			collectionBorder.color = selectedColor;
 
-            if (G.Profile.CurrentLevel <= 15)
+            if (G.Profile.CurrentLevel <= GameMaster.TOTAL_LEVEL)
             {
                 if (type == 0)
                 {
@@ -1125,7 +1125,7 @@ namespace MyStalker
 
             if(G.Profile.BgmOn)
             {
-                audio.volume = 0.8f;
+                audio.volume = GameMaster.DEFAULT_MUSIC_VOLUMNE;
             }
             else
             {

@@ -599,7 +599,7 @@ public class StatusPanel : MonoBehaviour
 
         // Shares the collection-book image of the character for the current display level. The
         // texture is saved to a file so the social plugin can attach it by path.
-        CharacterData c = G.Profile.GetCharacterData(0, G.Profile.DisplayLevel.ToString());
+        CharacterData c = G.Profile.GetCharacterData(CharacterData.TYPE_MAIN_CHARACTER, G.Profile.DisplayLevel.ToString());
 
         Texture2D tex = Resources.Load<Texture2D>("Textures/Collection/book" + c.Book);
         string mes = G.Profile.DefaultShareText;
@@ -623,7 +623,7 @@ public class StatusPanel : MonoBehaviour
         // Twitter keeps buttons locked for 2s, Facebook for 0.5s.
         Invoke("DelayEnableUI", 2f);
 
-        CharacterData c = G.Profile.GetCharacterData(0, G.Profile.DisplayLevel.ToString());
+        CharacterData c = G.Profile.GetCharacterData(CharacterData.TYPE_MAIN_CHARACTER, G.Profile.DisplayLevel.ToString());
 
         Texture2D tex = Resources.Load<Texture2D>("Textures/Collection/book" + c.Book);
         string mes = G.Profile.DefaultShareText;

@@ -189,7 +189,7 @@ namespace MyStalker
                 boy.transform.position = manPosition.transform.position;
                 
                 this.mc = mcObject.GetComponent<PlayerCharacter>();
-                G.Profile.UnlockCharacter(0, "1", 0);
+                G.Profile.UnlockCharacter(CharacterData.TYPE_MAIN_CHARACTER, "1", 0);
 
                 tutorial.StartTutorial();
                 // Touch and UI buttons stay off during the intro walk, because MCWalkIntro
@@ -212,7 +212,7 @@ namespace MyStalker
             {
                 var mcObject = NGUITools.AddChild(gameplayRoot, UnityEngine.Resources.Load<GameObject>("Prefabs/MC/" + levelData.MainCharacterPrefab));
                 this.mc = mcObject.GetComponent<PlayerCharacter>();
-                G.Profile.UnlockCharacter(0, "2", 0);
+                G.Profile.UnlockCharacter(CharacterData.TYPE_MAIN_CHARACTER, "2", 0);
                 mcObject.transform.position = mcSpawnPoint.transform.position;
 
                 MCWalkFirstAllLv(()=> {
@@ -335,7 +335,7 @@ namespace MyStalker
             
 			var mcObject = NGUITools.AddChild(gameplayRoot, UnityEngine.Resources.Load<GameObject>("Prefabs/MC/" + levelData.MainCharacterPrefab));
 			this.mc = mcObject.GetComponent<PlayerCharacter>();
-            G.Profile.UnlockCharacter(0, levelData.Level.ToString(), 0);
+            G.Profile.UnlockCharacter(CharacterData.TYPE_MAIN_CHARACTER, levelData.Level.ToString(), 0);
 
             // Three start paths: level 1 spawns in place; a later level with zero experience plays
             // the walk-in; anything else is a resume mid-level.
@@ -429,7 +429,7 @@ namespace MyStalker
 
 		void AskSharing_FB()
 		{
-			CharacterData data = G.Profile.GetCharacterData(0, G.Profile.DisplayLevel.ToString());
+			CharacterData data = G.Profile.GetCharacterData(CharacterData.TYPE_MAIN_CHARACTER, G.Profile.DisplayLevel.ToString());
 			Texture2D sharingImage = UnityEngine.Resources.Load<Texture2D>("Textures/Collection/book" + data.Book);
 			string message = G.Profile.DefaultShareText;
 			string imagePath = GameMaster.SaveTextureToFile(sharingImage, data.Book + ".png");
@@ -442,7 +442,7 @@ namespace MyStalker
 
 		void AskSharing_Twitter(System.Action<UnityTweetSharer.TweetResult> callBack)
 		{
-			CharacterData data = G.Profile.GetCharacterData(0, G.Profile.DisplayLevel.ToString());
+			CharacterData data = G.Profile.GetCharacterData(CharacterData.TYPE_MAIN_CHARACTER, G.Profile.DisplayLevel.ToString());
 			Texture2D sharingImage = UnityEngine.Resources.Load<Texture2D>("Textures/Collection/book" + data.Book);
 			string message = G.Profile.DefaultShareText;
 			string imagePath = GameMaster.SaveTextureToFile(sharingImage, data.Book + ".png");
@@ -703,14 +703,14 @@ namespace MyStalker
                                 {
                                     OnGameEnd();
                                 }
-                                else if((data.Type == 1 && currentKillCount == 0) ||
-                                        (data.Type == 2 && data.ResourceId == "60" && currentKillCount == 0))
+                                else if((data.Type == CharacterData.TYPE_ENEMY_CHARACTER && currentKillCount == 0) ||
+                                        (data.Type == CharacterData.TYPE_GENERIC_CHARACTER && data.ResourceId == "60" && currentKillCount == 0))
                                 {
                                     G.UI.newCharacterScreen.ShowNewCharacter(data.Type, data.ID);
                                 }
                                 // This flag is set even on the level-ending kill, because it is a
                                 // separate if, not part of the else-if chain.
-                                if(data.Type == 1 && currentKillCount == 0 && data.ID == "26")
+                                if(data.Type == CharacterData.TYPE_ENEMY_CHARACTER && currentKillCount == 0 && data.ID == "26")
                                 {
                                     G.Profile._found_A_SuperRare = true;
                                     PlayerPrefs.SetInt("found_A_SuperRare", 1);
@@ -831,8 +831,8 @@ namespace MyStalker
                 G.Profile.LoadLevelData();
                 // Finishing the ending adds one kill to character type 1, ID "25", and restarts
                 // the talk scene for level 1.
-                int currentKillCount = G.Profile.GetKillCount(1, "25");
-                G.Profile.UnlockCharacter(1, "25", currentKillCount + 1);
+                int currentKillCount = G.Profile.GetKillCount(CharacterData.TYPE_ENEMY_CHARACTER, "25");
+                G.Profile.UnlockCharacter(CharacterData.TYPE_ENEMY_CHARACTER, "25", currentKillCount + 1);
                 PlayerPrefs.SetInt("isLevelSocialSharing", 0);
                 PlayerPrefs.Save();
                 NativeAlert.Show("真実の扉", "真実の扉が現れました。\n\n条件を満たしている場合、図鑑ページ内より真実の扉を開く事ができます。", "OK", ()=>{});

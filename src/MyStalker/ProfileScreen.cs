@@ -98,9 +98,9 @@ namespace MyStalker
 
                     // The localisation key prefix must match the one ShowInfo builds, e.g. type 1
                     // and ID 7 give "Enemy_7".
-                    if (data.Type == 0) //main character
+                    if (data.Type == CharacterData.TYPE_MAIN_CHARACTER) //main character
                         prefix = "MC_" + data.ID;
-                    else if (data.Type == 1) //enemy character
+                    else if (data.Type == CharacterData.TYPE_ENEMY_CHARACTER) //enemy character
                         prefix = "Enemy_" + data.ID;
                     else
                         prefix = "Generic_" + data.ID;
@@ -144,9 +144,9 @@ namespace MyStalker
                     Texture2D bookImg = Resources.Load<Texture2D>("Textures/Collection/book" + data.Book);
                     string prefix = string.Empty;
 
-                    if (data.Type == 0) //main character
+                    if (data.Type == CharacterData.TYPE_MAIN_CHARACTER) //main character
                         prefix = "MC_" + data.ID;
-                    else if (data.Type == 1) //enemy character
+                    else if (data.Type == CharacterData.TYPE_ENEMY_CHARACTER) //enemy character
                         prefix = "Enemy_" + data.ID;
                     else
                         prefix = "Generic_" + data.ID;
@@ -162,7 +162,7 @@ namespace MyStalker
         public void OnBackButtonClick()
         {
 
-            G.UI.OpenScreen(0);
+            G.UI.OpenScreen(ScreenOffset.Collection);
         }
 
         public void OnLeftButtonClick()
@@ -245,14 +245,14 @@ namespace MyStalker
             type = inType;
             id = inId;
 
-            if (inType == 0)
+            if (inType == CharacterData.TYPE_MAIN_CHARACTER)
                 prefix = "MC";
-            else if (inType == 1)
+            else if (inType == CharacterData.TYPE_ENEMY_CHARACTER)
                 prefix = "Enemy";
             else
                 prefix = "Generic";
 
-            if (inType == 1)
+            if (inType == CharacterData.TYPE_ENEMY_CHARACTER)
             {
                 bg.mainTexture = Resources.Load<Texture2D>("Textures/Collection/bookDetail2");
             }
@@ -266,12 +266,12 @@ namespace MyStalker
             CharacterData data = G.Profile.GetCharacterData(inType, inId);
             this.data = data;
             // Main characters 23 and 24 need picture sizes that differ from the 214x249 default.
-            if (inType == 0 && this.id == "23")
+            if (inType == CharacterData.TYPE_MAIN_CHARACTER && this.id == "23")
 			{
                 picture.width = 214;
                 picture.height = 214;
             }
-            else if (inType == 0 && this.id == "24")
+            else if (inType == CharacterData.TYPE_MAIN_CHARACTER && this.id == "24")
             { 
 				picture.width = 214;
                 picture.height = 266;
@@ -287,7 +287,7 @@ namespace MyStalker
                 nameLabel.text = "???";
                 descLabel.text = "???";
                 picture.mainTexture = Resources.Load<Texture2D>("Textures/Collection/book" + data.Book + "Locked");
-                if (inType == 0)
+                if (inType == CharacterData.TYPE_MAIN_CHARACTER)
                 {
                     attack1Label.text = "???";
                     attack2Label.text = "???";
@@ -343,7 +343,7 @@ namespace MyStalker
                 {
                     descLabel.fontSize = 24;
                 }
-                if (inType == 0)
+                if (inType == CharacterData.TYPE_MAIN_CHARACTER)
                 {
                     attack1Label.text = Language.Get(prefix + "_" + id, "CharacterAttack1");
                     attack2Label.text = Language.Get(prefix + "_" + id, "CharacterAttack2");

@@ -339,7 +339,7 @@ namespace MyStalker
 
 				G.GC.EnableTouchGameplay = false;
 				G.UI.HideTopPanel();
-                OpenScreen(0);
+                OpenScreen(ScreenOffset.Collection);
 
                 UnlockPercentage();
 				FillCollection(_currentTab, true);
@@ -383,7 +383,7 @@ namespace MyStalker
             // Every menu id first closes an open status panel. Where the close counts a return to
             // the game toward the interstitial, the counter is decremented before it, so that this
             // close does not count.
-            if (menuId == 0) // collection
+            if (menuId == ScreenOffset.Collection) // collection
             {
                 if (statusPanel.gameObject.activeSelf)
                 {
@@ -446,7 +446,7 @@ namespace MyStalker
 
                 ShowLineStickerButton(false);
             }
-            else if (menuId == 2) // colletion MC
+            else if (menuId == ScreenOffset.ProfileScreen[CharacterData.TYPE_MAIN_CHARACTER]) // colletion MC
             {
                 if (statusPanel.gameObject.activeSelf)
                 {
@@ -472,7 +472,7 @@ namespace MyStalker
 
                 ShowLineStickerButton(false);
             }
-            else if(menuId == 3) // collection Enemy
+            else if(menuId == ScreenOffset.ProfileScreen[CharacterData.TYPE_ENEMY_CHARACTER]) // collection Enemy
             {
                 if (statusPanel.gameObject.activeSelf)
                 {
@@ -684,12 +684,12 @@ namespace MyStalker
 
             if (G.Profile.CurrentLevel <= GameMaster.TOTAL_LEVEL)
             {
-                if (type == 0)
+                if (type == CharacterData.TYPE_MAIN_CHARACTER)
                 {
                     SetCollectionBG("bookSubFrame1");
                     SetCollectionTabBG("TabBG_1");
                 }
-                else if (type == 1)
+                else if (type == CharacterData.TYPE_ENEMY_CHARACTER)
                 {
                     SetCollectionBG("bookSubFrame2");
                     SetCollectionTabBG("TabBG_2");
@@ -697,17 +697,17 @@ namespace MyStalker
             }
             else
             {
-                if (type == 0)
+                if (type == CharacterData.TYPE_MAIN_CHARACTER)
                 {
                     SetCollectionBG("bookSubFrame1b");
                     SetCollectionTabBG("TabBG_1");
                 }
-                else if (type == 1)
+                else if (type == CharacterData.TYPE_ENEMY_CHARACTER)
                 {
                     SetCollectionBG("bookSubFrame2b");
                     SetCollectionTabBG("TabBG_2");
                 }
-                else if (type == 2)
+                else if (type == CharacterData.TYPE_GENERIC_CHARACTER)
                 {
                     SetCollectionBG("bookSubFrame3b");
                     SetCollectionTabBG("TabBG_3");
@@ -763,7 +763,7 @@ namespace MyStalker
 					itemData.data1 = data.ID;
 					itemData.data2 = data.Type.ToString();
 
-	                if (type == 1)
+	                if (type == CharacterData.TYPE_ENEMY_CHARACTER)
 	                {
 	                    // A star is shown only for enemies whose kill count has reached their
 	                    // Unlock2 threshold.
@@ -783,7 +783,7 @@ namespace MyStalker
 
 					itemData.onClick = () =>
 					{
-						if(type == 0)
+						if(type == CharacterData.TYPE_MAIN_CHARACTER)
 						{
                             if (!isUnlocked)
                             {
@@ -793,13 +793,13 @@ namespace MyStalker
                                 return;
                             }
 
-							OpenScreen(2);
+							OpenScreen(ScreenOffset.ProfileScreen[CharacterData.TYPE_MAIN_CHARACTER]);
 
 							profileScreenMC.ShowInfo(type, tempId);
 						}
 						else
 						{
-							OpenScreen(3);
+							OpenScreen(ScreenOffset.ProfileScreen[CharacterData.TYPE_ENEMY_CHARACTER]);
 
 							profileScreenEnemy.ShowInfo(type, tempId);
 						}
@@ -822,7 +822,7 @@ namespace MyStalker
 
 		    // For the third type, every item just built is scheduled for destruction, so that tab
 		    // shows only its background and border.
-		    if (type == 2)
+		    if (type == CharacterData.TYPE_GENERIC_CHARACTER)
 		    {
                 childrenDestroyList = new List<GameObject>();
                 foreach (GenericScrollItem child in collectionScrollView.transform.GetComponentsInChildren<GenericScrollItem>())
